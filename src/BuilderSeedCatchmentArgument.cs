@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using BenchmarkBuilder.Models.CatchmentModel;
+using BenchmarkBuilder.Models.StreamModel;
+using BenchmarkBuilder.Models.SeedModel;
+
+namespace BenchmarkBuilder
+{
+    internal class BuilderSeedCatchmentArgument
+    {
+        public CatchmentTable CatchmentsTable
+        {
+            get; set;
+        }
+        public List<StreamCatchIndexOrder> StreamsList
+        {
+            get; set;
+        }
+        public SeedTypes SeedType
+        {
+            get; set;
+        }
+        public SeedCatchment StartSeed
+        {
+            get; set;
+        }
+        public int StartSeedListIndex
+        {
+            get; set;
+        }
+        public bool IsConstructingBenchmarks
+        {
+            get; set;
+        }
+        public List<double> IntactnessThresholds
+        {
+            get; set;
+        }
+        public double AreaTargetMultiplier
+        {
+            get; set;
+        }
+        public AreaTargetType AreaTargetType
+        {
+            get; set;
+        }
+        public bool IsHandleIsolatedCatchments
+        {
+            get; set;
+        }
+        public bool IsOutputUpstreamCatchments
+        {
+            get; set;
+        }
+        public bool IsOutputDownstreamCatchments
+        {
+            get; set;
+        }
+        public bool IsOutputHydrologyMetrics
+        {
+            get; set;
+        }
+        public bool IsLogging
+        {
+            get; set;
+        }
+
+        public BuilderSeedCatchmentArgument(CatchmentTable catchmntTable,
+                                            List<StreamCatchIndexOrder> strmOrdered,
+                                            SeedTypes seedtyp,
+                                            SeedCatchment seed,
+                                            int startSeedIdx,
+                                            bool isConstructBenchmarks,
+                                            List<double> intactnessThresholds,
+                                            double areaTargetMult,
+                                            AreaTargetType areaTargetTyp,
+                                            bool isHandleIsolatedCatchments,
+                                            bool isOutputUpCatchments,
+                                            bool isOutputDownCatchments,
+                                            bool isOutputHydrologyMetrics,
+                                            bool isLog)
+        {
+            CatchmentsTable = catchmntTable;
+            StreamsList = strmOrdered;
+            StartSeed = seed;
+            StartSeedListIndex = startSeedIdx;
+            IsConstructingBenchmarks = isConstructBenchmarks;
+            IntactnessThresholds = intactnessThresholds;
+            AreaTargetMultiplier = areaTargetMult;
+            AreaTargetType = areaTargetTyp;
+            IsHandleIsolatedCatchments = isHandleIsolatedCatchments;
+            IsOutputUpstreamCatchments = isOutputUpCatchments;
+            IsOutputDownstreamCatchments = isOutputDownCatchments;
+            IsOutputHydrologyMetrics = isOutputHydrologyMetrics;
+            IsLogging = isLog;
+        }
+    }
+}
