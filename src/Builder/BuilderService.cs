@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Management;
-using Quamezo.CSharp.WGT.PredefinedAreas;
 using BenchmarkBuilder.EventArguments;
 using BenchmarkBuilder.Exceptions;
 using BenchmarkBuilder.Models.CatchmentModel;

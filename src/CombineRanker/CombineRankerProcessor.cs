@@ -294,7 +294,7 @@ namespace BenchmarkBuilder.CombineRanker
                             {
                                 // Matched area is summed from the secondary line's catchments,
                                 // which carry the same Catchnum as the matching primary ones.
-                                if (_areaType == AreaType.LandAndWaterAreaType)
+                                if (_areaType == AreaType.LandWaterAreaType)
                                 {
                                     primaryBenchmarkArea += primaryRankerLine.SortedCatchments[k].AreaLand +
                                         primaryRankerLine.SortedCatchments[k].AreaWater;
@@ -445,7 +445,7 @@ namespace BenchmarkBuilder.CombineRanker
         private double GetTotalRankerBenchmarkArea(RankerLine rankerLine, AreaType areaType)
         {
             double benchmarkArea = 0;
-            if (areaType == AreaType.LandAndWaterAreaType)
+            if (areaType == AreaType.LandWaterAreaType)
             {
                 benchmarkArea = rankerLine.SortedCatchments.Sum(c => c.AreaLand + c.AreaWater);
             }

@@ -142,7 +142,7 @@ namespace BenchmarkBuilder.CombineRanker
                                     if (rankerLine.SortedCatchments[l].Catchnum ==
                                         sourceRankerLine.SortedCatchments[k].Catchnum)
                                     {
-                                        if (arg.AreaType == AreaType.LandAndWaterAreaType)
+                                        if (arg.AreaType == AreaType.LandWaterAreaType)
                                         {
                                             sourceBenchmarkArea += rankerLine.SortedCatchments[l].AreaLand +
                                                 rankerLine.SortedCatchments[l].AreaWater;
@@ -293,7 +293,7 @@ namespace BenchmarkBuilder.CombineRanker
         private double GetTotalRankerBenchmarkArea(RankerLine rankerLine, AreaType areaType)
         {
             double benchmarkArea = 0;
-            if (areaType == AreaType.LandAndWaterAreaType)
+            if (areaType == AreaType.LandWaterAreaType)
             {
                 benchmarkArea = rankerLine.SortedCatchments.Sum(c => c.AreaLand + c.AreaWater);
             }

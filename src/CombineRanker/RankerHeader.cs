@@ -48,7 +48,7 @@ namespace BenchmarkBuilder.CombineRanker
                     if (m.Success)
                     {
                         var verSections = m.Groups[1].ToString().Split('.');
-                        if (verSections.Length >= 3 && verSections[0].IsInteger() && verSections[1].IsInteger() && verSections[2].IsInteger())
+                        if (verSections.Length >= 3 && Numeric.IsInteger(verSections[0]) && Numeric.IsInteger(verSections[1]) && Numeric.IsInteger(verSections[2]))
                             BuilderVersion = new Version(Convert.ToInt32(verSections[0]), Convert.ToInt32(verSections[1]), Convert.ToInt32(verSections[2]));
                     }
                 }
@@ -95,7 +95,7 @@ namespace BenchmarkBuilder.CombineRanker
                     m = targetMultRegex.Match(sections[3]);
                     // The value is converted only after IsNumeric passes, so malformed text leaves
                     // the multiplier at 0 instead of throwing.
-                    if (m.Success && m.Groups[1].Value.Trim().IsNumeric())
+                    if (m.Success && Numeric.IsNumeric(m.Groups[1].Value.Trim()))
                     {
                         AreaTargetMultiplier = Convert.ToDouble(m.Groups[1].Value);
                     }
@@ -107,7 +107,7 @@ namespace BenchmarkBuilder.CombineRanker
                     m = intactnessRegex.Match(sections[4]);
                     // Same guard as the multiplier; a missing or non-numeric threshold leaves
                     // CatchmentLevelIntactness at 0.
-                    if (m.Success && m.Groups[1].Value.Trim().IsNumeric())
+                    if (m.Success && Numeric.IsNumeric(m.Groups[1].Value.Trim()))
                     {
                         CatchmentLevelIntactness = Convert.ToDouble(m.Groups[1].Value);
                     }

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BenchmarkBuilder.UserInterface.TableViewer;
-using BenchmarkBuilder.UserInterface.CheckFields;
 using BenchmarkBuilder.Utils;
 using BenchmarkBuilder.Table;
 using Quamezo.UI;

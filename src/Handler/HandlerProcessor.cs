@@ -691,11 +691,11 @@ namespace BenchmarkBuilder.Handler
 
           // Only the four listed combinations recompute IsPercentUnique. Any other combination
           // leaves the flags from the previous pass in place.
-          if (_uniquenessComparisonType == UniquenessComparisonTypes.Final && _uniquenessByType == UniquenessByTypes.Count)
+          if (_uniquenessComparisonType == UniquenessComparisonTypes.Paired && _uniquenessByType == UniquenessByTypes.Count)
           {
             handlerBenchmarks = PercentUniqueBenchmarksPairedComparisonByCount(handlerBenchmarks, percent);
           }
-          else if (_uniquenessComparisonType == UniquenessComparisonTypes.Final && _uniquenessByType == UniquenessByTypes.Area)
+          else if (_uniquenessComparisonType == UniquenessComparisonTypes.Paired && _uniquenessByType == UniquenessByTypes.Area)
           {
             handlerBenchmarks = PercentUniqueBenchmarksPairedComparisonByArea(handlerBenchmarks, percent);
           }

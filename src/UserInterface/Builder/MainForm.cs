@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using BenchmarkBuilder.Controls;
 using BenchmarkBuilder.Utils;
 
-using Quamezo.MB.Core;
 using Quamezo.UI;
 
 #endregion
