@@ -277,17 +277,17 @@ namespace BenchmarkBuilder.CombineRanker
                 {
                     RankerLine rankerLine = _primaryRankerFile.Lines[i];
 
-                    int primaryCatchStartIndex = 0;
+                    int k = 0;
                     int currentCatchCount = 0;
 
                     double primaryBenchmarkArea = 0;
-                    bool noMoreMatch = true;
-                    // This is a merge-style walk over two catchment lists sorted by Catchnum.
-                    // Advancing j when a match is found moves past the matched catchment. Example:
-                    // primary {1,3,5} against {3,5,7} gives 2 matches.
-                    for (int j = primaryCatchStartIndex; j < rankerLine.SortedCatchments.Count && noMoreMatch == true; j++)
+                    // This is a merge-style walk over two catchment lists sorted by Catchnum: k
+                    // carries on from where the previous j left it, and a match moves both past
+                    // the matched catchment. Example: primary {1,3,5} against {3,5,7} gives 2
+                    // matches.
+                    for (int j = 0; j < rankerLine.SortedCatchments.Count; j++)
                     {
-                        for (int k = 0; k < primaryRankerLine.SortedCatchments.Count && noMoreMatch == true; k++)
+                        for (; k < primaryRankerLine.SortedCatchments.Count; k++)
                         {
                             if (primaryRankerLine.SortedCatchments[k].Catchnum ==
                                 rankerLine.SortedCatchments[j].Catchnum)
@@ -310,22 +310,12 @@ namespace BenchmarkBuilder.CombineRanker
 
                                 currentCatchCount++;
 
-                                j++;
+                                k++;
+                                break;
                             }
                             else if (primaryRankerLine.SortedCatchments[k].Catchnum >
                                 rankerLine.SortedCatchments[j].Catchnum)
                             {
-                                // The loop leaves early once the secondary catchment is larger
-                                // than the current primary catchment. Only then, or after j runs
-                                // past the end, is noMoreMatch false, and only then is the overlap
-                                // scored.
-                                noMoreMatch = false;
-                                break;
-                            }
-
-                            if (j > rankerLine.SortedCatchments.Count - 1)
-                            {
-                                noMoreMatch = false;
                                 break;
                             }
                         }
@@ -334,7 +324,7 @@ namespace BenchmarkBuilder.CombineRanker
                     // Both percentages must meet the threshold, so a small line fully inside a
                     // large one is not dropped. Example: 2 shared of 4 and of 10 gives 50% and
                     // 20%.
-                    if (noMoreMatch == false && currentCatchCount > 0)
+                    if (currentCatchCount > 0)
                     {
                         double percentOverlap1;
                         double percentOverlap2;

@@ -130,14 +130,14 @@ namespace BenchmarkBuilder.CombineRanker
                         // repeated within one file survives this step.
                         if (sourceRankerLine.Name.Equals(rankerLine.Name, StringComparison.OrdinalIgnoreCase) == false)
                         {
-                            int sourceStartCatchIndex = 0;
+                            int l = 0;
                             int currentCatchCount = 0;
 
                             double sourceBenchmarkArea = 0;
-                            bool noMoreMatch = true;
-                            for (int k = sourceStartCatchIndex; k < sourceRankerLine.SortedCatchments.Count && noMoreMatch == true; k++)
+                            // Merge-style walk over both sorted catchment lists, as in step two.
+                            for (int k = 0; k < sourceRankerLine.SortedCatchments.Count; k++)
                             {
-                                for (int l = 0; l < rankerLine.SortedCatchments.Count && noMoreMatch == true; l++)
+                                for (; l < rankerLine.SortedCatchments.Count; l++)
                                 {
                                     if (rankerLine.SortedCatchments[l].Catchnum ==
                                         sourceRankerLine.SortedCatchments[k].Catchnum)
@@ -158,18 +158,12 @@ namespace BenchmarkBuilder.CombineRanker
 
                                         currentCatchCount++;
 
-                                        k++;
+                                        l++;
+                                        break;
                                     }
                                     else if (rankerLine.SortedCatchments[l].Catchnum >
                                         sourceRankerLine.SortedCatchments[k].Catchnum)
                                     {
-                                        noMoreMatch = false;
-                                        break;
-                                    }
-
-                                    if (k > sourceRankerLine.SortedCatchments.Count - 1)
-                                    {
-                                        noMoreMatch = false;
                                         break;
                                     }
                                 }
@@ -178,7 +172,7 @@ namespace BenchmarkBuilder.CombineRanker
                             // The scoring rules match step two, but the rounding here is to 4
                             // decimals instead of 1, so a value like 49.96% fails a 50% threshold
                             // here and passes in step two.
-                            if (noMoreMatch == false && currentCatchCount > 0)
+                            if (currentCatchCount > 0)
                             {
                                 double percentOverlap1;
                                 double percentOverlap2;
