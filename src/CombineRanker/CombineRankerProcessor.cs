@@ -567,7 +567,7 @@ namespace BenchmarkBuilder.CombineRanker
         {
             TextWriter tw = new StreamWriter(new FileStream(outputFilename,
                 FileMode.Create, FileAccess.Write));
-            tw.WriteLine(rankerFile.Header);
+            tw.WriteLine(rankerFile.Header?.Header);
 
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < rankerFile.Lines.Count; i++)
