@@ -487,6 +487,8 @@ namespace BenchmarkBuilder
 
             // Run!
             CombineRankerProcessor combineRkr = new CombineRankerProcessor();
+            string error = null;
+            combineRkr.Error += (sender, e) => error = e.Status;
             combineRkr.Process(rankerFileList, catchmentAttributesTable, removalThreshold, overlapType,
                                            areaTypeSelected, outputFile, workerCount);
             while (combineRkr.IsRunning)
@@ -496,7 +498,7 @@ namespace BenchmarkBuilder
 
             TimeSpan t = combineRkr.EndTime.Subtract(combineRkr.StartTime);
             string sTime = t.Hours.ToString("00") + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00");
-            Console.WriteLine("Finished: " + sTime);
+            Console.WriteLine(error ?? "Finished: " + sTime);
         }
     }
 }

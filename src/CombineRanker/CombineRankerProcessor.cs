@@ -58,8 +58,8 @@ namespace BenchmarkBuilder.CombineRanker
 
         /// <summary>
         /// Returns straight after starting the worker thread, so Finished, Cancelled or Error
-        /// arrives later on another thread. When a file fails to read, Error is raised and nothing
-        /// else starts, and IsRunning stays true.
+        /// arrives later on another thread. When a file fails to read, Error is raised, IsRunning is
+        /// cleared and nothing else starts.
         /// </summary>
         public void Process(List<String> rankerFilenames, CatchmentAttributeTable cat, double overlapPercent, OverlapType overlapType, AreaType areaType, String outputFilename, int numWorkers)
         {
@@ -90,6 +90,7 @@ namespace BenchmarkBuilder.CombineRanker
                 if (rankerFile == null)
                 {
                     StatusEventArgs seArgs = new StatusEventArgs("Invalid ranker file!\n" + _rankerFilenames[i]);
+                    this.IsRunning = false;
                     OnError(seArgs);
                     return;
                 }
