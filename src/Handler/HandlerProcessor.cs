@@ -801,23 +801,13 @@ namespace BenchmarkBuilder.Handler
         int i = 1;
         while ((line = tr.ReadLine()) != null)
         {
-            // The header line is copied as is. Data rows are kept only when their seed column
-            // matches a benchmark that is still unique. Rows whose seed matches no benchmark are
-            // dropped.
+            // The header line is copied as is. Data row n is kept only when benchmark n, read
+            // from the same row, is still unique.
             if (i > 1)
             {
-                string[] parts = line.Split(new char[] { ',' });
-                int seedvalue = Convert.ToInt32(parts[RowFileSeedColumn]);
-                HandlerBenchmark hb = handlerBenchmarks.Find(delegate(HandlerBenchmark b)
+                if (handlerBenchmarks[i - 2].IsUnique)
                 {
-                    return b.Catchments[0].Catchnum == seedvalue;
-                });
-                if (hb != null)
-                {
-                    if (hb.IsUnique)
-                    {
-                        tw.WriteLine(line);
-                    }
+                    tw.WriteLine(line);
                 }
             }
             else
@@ -1569,7 +1559,7 @@ namespace BenchmarkBuilder.Handler
     }
 
     /// <summary>
-    /// Read an upstream or downstream row file and keep the rows whose seed is a unique benchmark area.
+    /// Read an upstream or downstream row file and keep the rows whose benchmark is a unique benchmark area.
     /// </summary>
     /// <param name="upDownstreamRowFile"></param>
     /// <param name="handlerBenchmarks"></param>
@@ -1577,19 +1567,6 @@ namespace BenchmarkBuilder.Handler
     /// <returns></returns>
     private List<HandlerBenchmarkRow> ReadUpDownstreamRowFile(string upDownstreamRowFile, List<HandlerBenchmark> handlerBenchmarks, ColumnFileType fileType)
     {
-      // This selection uses IsUnique, not IsPercentUnique, so up/downstream files cover all unique
-      // BAs regardless of percent settings.
-      List<int> seedCatchnums = new List<int>();
-      foreach (HandlerBenchmark hb in handlerBenchmarks)
-      {
-        if (hb.IsUnique && IsAreaTargetTypeBenchmarkArea(hb))
-        {
-          seedCatchnums.Add(hb.Catchments[0].Catchnum);
-        }
-      }
-      // BinarySearch below needs this ascending sort.
-      seedCatchnums.Sort();
-
       List<HandlerBenchmarkRow> benchmarkRows = new List<HandlerBenchmarkRow>();
       TextReader tr = new StreamReader(new FileStream(upDownstreamRowFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
       int lineCount = 0;
@@ -1601,10 +1578,11 @@ namespace BenchmarkBuilder.Handler
           HandlerBenchmarkRow benchmarkRow = new HandlerBenchmarkRow();
           benchmarkRow.Catchments = new List<int>();
           string[] parts = line.Split(new string[] { "," }, StringSplitOptions.None);
-          // The seed is the text after the first "_" in field 1. A field without "_" makes the
-          // index throw. Field 0 becomes the column heading and catchnums start at field 2.
-          string seed = parts[1].Split(new string[] { "_" }, StringSplitOptions.None)[1];
-          if (seedCatchnums.BinarySearch(Convert.ToInt32(seed)) >= 0)
+          // Row n belongs to benchmark n of the output row file. This selection uses IsUnique, not
+          // IsPercentUnique, so up/downstream files cover all unique BAs regardless of percent
+          // settings. Field 0 becomes the column heading and catchnums start at field 2.
+          HandlerBenchmark hb = handlerBenchmarks[lineCount - 1];
+          if (hb.IsUnique && IsAreaTargetTypeBenchmarkArea(hb))
           {
             for (int i = 0; i < parts.Length; i++)
             {
