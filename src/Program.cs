@@ -378,7 +378,7 @@ namespace BenchmarkBuilder
             double removalThreshold = 0;
             if (Numeric.IsNumeric(duplicationThreshold))
             {
-                removalThreshold = Convert.ToInt32(duplicationThreshold);
+                removalThreshold = Convert.ToDouble(duplicationThreshold);
             }
             else
             {
