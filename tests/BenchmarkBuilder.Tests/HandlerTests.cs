@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,27 +6,16 @@ using Xunit;
 
 namespace BenchmarkBuilder.Tests
 {
-    public class HandlerTests : IDisposable
+    public class HandlerTests : TempDirectoryTest
     {
         private const string Header = "# Builder Version: 1.0.0, Seed File: seeds.csv ( 4 seeds ), Area Target Type = Land, Area Target Multiplier = 1, Catchment-level Intactness >= 0.8, Date/Time: 2026_01_01_0000, ROW STRUCTURE: Name, PBx, Area Target (m2), Area of whole PB (m2), Area Weighted Intactness of whole PB, Area of terrestrial component of PB (m2), Area Weighted Intactness of terrestrial component of PB, Area of aquatic component of PB (m2), Area Weighted Intactness of aquatic component of PB, Area target proportion, Seed, 2nd catchment added, 3rd catchment added, ...";
         private const string BA = "100,150,0.9,120,0.9,30,0.9,1.2";
-        private readonly string _dir = Path.Combine(Path.GetTempPath(), "bbhandler_" + Guid.NewGuid().ToString("N"));
-
-        public HandlerTests()
-        {
-            Directory.CreateDirectory(_dir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_dir, true);
-        }
 
         // Writes a builder output set (row, area land/water, upstream, downstream) for the given
         // rows "name,stats,seed,catchnums..." and runs the handler on it as the command line does.
         private List<string> RunHandler(params string[] rows)
         {
-            string prefix = Path.Combine(_dir, "2026_01_01_0000");
+            string prefix = Path.Combine(Dir, "2026_01_01_0000");
             var rowFile = new List<string> { Header };
             var land = new List<string> { "Name, PBx, Seed area land, 2nd catchment area land, ..." };
             var water = new List<string> { "Name, PBx, Seed area water, 2nd catchment area water, ..." };
@@ -75,7 +63,7 @@ namespace BenchmarkBuilder.Tests
 
         private string[] Output(string name)
         {
-            return File.ReadAllLines(Path.Combine(_dir, name));
+            return File.ReadAllLines(Path.Combine(Dir, name));
         }
 
         [Fact]

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BenchmarkBuilder.CombineRanker;
+using Xunit;
+
+namespace BenchmarkBuilder.Tests
+{
+    public class CombineRankerTests : TempDirectoryTest
+    {
+        private const string Header = "Unique BAs: # Builder Version: 1.0.0, Seed File: seeds.csv ( 3 seeds ), Area Target Type = Land";
+        private const string Stats = ",100,150,0.9,120,0.9,30,0.9,1.2,";
+        private readonly List<string> _errors = new List<string>();
+
+        private string Write(string name, params string[] lines)
+        {
+            string path = Path.Combine(Dir, name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        // Runs the processor to its end, waiting on IsRunning as the combineranker command line does.
+        private void Combine(double percent, OverlapType overlapType, CatchmentAttributeTable cat, params string[] files)
+        {
+            var processor = new CombineRankerProcessor();
+            processor.Error += (s, e) => _errors.Add(e.Status);
+            processor.Process(files.ToList(), cat, percent, overlapType, AreaType.LandAreaType, Path.Combine(Dir, "out.csv"), 2);
+            Assert.True(SpinWait.SpinUntil(() => !processor.IsRunning, 30000));
+        }
+
+        [Fact]
+        public void CombinesTwoRankerFilesByCountAndByArea()
+        {
+            string first = Write("r1.csv", Header, "R1" + Stats + "1,2,3", "R2" + Stats + "5,6");
+            string second = Write("r2.csv", "Unique BAs: other", "S1" + Stats + "6,5", "S2" + Stats + "1,2,4", "R2" + Stats + "8");
+
+            Combine(100, OverlapType.ByCount, null, first, second);
+            Assert.Equal(new[] { Header, "R1" + Stats + "1,2,3", "R2" + Stats + "5,6", "S2" + Stats + "1,2,4", "R2" + Stats + "8" },
+                         File.ReadAllLines(Path.Combine(Dir, "out.csv")));
+            Assert.Equal(new[] { "R2" }, File.ReadAllLines(Path.Combine(Dir, "out_dups.csv")));
+
+            // By land area S2 shares 200 of 201 with R1, so it goes at 80 %, where by count (2 of
+            // 3) it stays.
+            string cat = Write("cat.csv", "CATCHNUM,AREA_LAND,AREA_WATER", "1,100,0", "2,100,0", "3,1,0", "4,1,0", "5,1,0", "6,1,0", "8,1,0");
+            Combine(80, OverlapType.ByArea, new CatchmentAttributeTable(cat, "AREA_LAND", "AREA_WATER", "CATCHNUM"), first, second);
+            Assert.Equal(new[] { Header, "R1" + Stats + "1,2,3", "R2" + Stats + "5,6", "R2" + Stats + "8" },
+                         File.ReadAllLines(Path.Combine(Dir, "out.csv")));
+            Assert.Empty(_errors);
+        }
+
+        [Fact]
+        public void BelowFullOverlapNearDuplicatesAreRemovedWithinAndAcrossFiles()
+        {
+            // {1,3,5} against {3,5,7} and {40,41,42} against {41,42,43} share 2 of 3 (66.7 %).
+            string first = Write("r1.csv", Header, "R1" + Stats + "1,3,5");
+            string second = Write("r2.csv", Header, "S1" + Stats + "7,5,3", "S2" + Stats + "40,41,42", "S3" + Stats + "43,42,41");
+
+            Combine(60, OverlapType.ByCount, null, first, second);
+
+            Assert.Equal(new[] { Header, "R1" + Stats + "1,3,5", "S2" + Stats + "40,41,42" }, File.ReadAllLines(Path.Combine(Dir, "out.csv")));
+        }
+
+        [Fact]
+        public void UnreadableRankerFileEndsTheRunWithItsError()
+        {
+            string good = Write("r1.csv", Header, "R1" + Stats + "1");
+            string bad = Write("bad.csv", Header, "R1,100,150");
+
+            Combine(100, OverlapType.ByCount, null, good, bad);
+
+            Assert.Equal(new[] { "Invalid ranker file!\n" + bad }, _errors);
+            Assert.False(File.Exists(Path.Combine(Dir, "out.csv")));
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.IO;
+
+namespace BenchmarkBuilder.Tests
+{
+    // Gives each test a fresh temporary directory for the files it writes and reads.
+    public abstract class TempDirectoryTest : IDisposable
+    {
+        protected readonly string Dir = Path.Combine(Path.GetTempPath(), "bbtest_" + Guid.NewGuid().ToString("N"));
+
+        protected TempDirectoryTest()
+        {
+            Directory.CreateDirectory(Dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Dir, true);
+        }
+    }
+}
