@@ -81,6 +81,7 @@ namespace BenchmarkBuilder
         {
             CatchmentsTable = catchmntTable;
             StreamsList = strmOrdered;
+            SeedType = seedtyp;
             StartSeed = seed;
             StartSeedListIndex = startSeedIdx;
             IsConstructingBenchmarks = isConstructBenchmarks;

@@ -81,6 +81,7 @@ namespace BenchmarkBuilder
         {
             CatchmentsTable = catchmntTable;
             StreamsList = strmOrdered;
+            SeedType = seedtyp;
             StartSeed = seedRes;
             StartSeedListIndex = startSeedIdx;
             IsConstructingBenchmarks = isConstructBenchmarks;
