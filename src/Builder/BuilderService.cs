@@ -471,7 +471,7 @@ namespace BenchmarkBuilder.Builder
                 }
             }
             // There are never more workers than seeds. With zero seeds, no worker is created or
-            // started, so PostRun is never reached through a completion handler.
+            // started, so the run is finished straight after the start loop below.
             if (_seedMaxCount < numWorkers)
             {
                 numWorkers = _seedMaxCount;
@@ -497,6 +497,10 @@ namespace BenchmarkBuilder.Builder
             for (int i = 0; i < numWorkers; i++)
             {
                 SeedCatchmentStartWorker(_workers[i], i);
+            }
+            if (numWorkers == 0)
+            {
+                PostRun();
             }
         }
 
@@ -692,6 +696,10 @@ namespace BenchmarkBuilder.Builder
             for (int i = 0; i < numWorkers; i++)
             {
                 SeedReserveStartWorker(_workers[i], i);
+            }
+            if (numWorkers == 0)
+            {
+                PostRun();
             }
         }
 
