@@ -63,24 +63,31 @@ namespace BenchmarkBuilder.Tests
             using (TestCatchments data = new TestCatchments())
             {
                 // 50 is below the threshold and 999 is not in the PAT: neither gives a row.
-                RunResult result = Run(data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n20,250\n50,250\n999,250\n"));
+                BuilderParameter parameters = data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n20,250\n50,250\n999,250\n");
+                parameters.RunOutputUpstreamCatchments = true;
+                parameters.RunOutputDownstreamCatchments = true;
+
+                RunResult result = Run(parameters);
 
                 Assert.True(result.Finished);
                 string[] rows = result.Rows("_ROW.csv");
                 Assert.Single(rows);
                 // 40 drains into 20 and joins before 10, downstream; 10 passes the target and stays.
                 AssertRow(rows[0], "PB_20", new[] { 250, 320, 254.0 / 320, 300, 0.8, 20, 0.7, 1.28 }, "20,40,10");
+                // What drains into the benchmark, in stream order; 10 is the outlet, so nothing is downstream.
+                Assert.Equal(new[] { "PB_20,PB_20,70,50,30" }, result.Rows("_ROW_UPSTREAM_CATCHMENTS.csv"));
+                Assert.Equal(new[] { "PB_20,PB_20" }, result.Rows("_ROW_DOWNSTREAM_CATCHMENTS.csv"));
             }
         }
 
         [Theory]
-        [InlineData(true, "0.5", "20,40,70")]
-        [InlineData(false, "0.85,0.5", "20,30,60")]
-        public void IsolatedCatchmentsJoinWhenHandledAndThresholdsApplyInTurn(bool handleIsolated, string thresholds, string members)
+        [InlineData(true, "0.5", 250, "20,40,70")]
+        [InlineData(false, "0.85,0.5", 450, "20,30,60,40,10")]
+        public void IsolatedCatchmentsJoinWhenHandledAndThresholdsApplyInTurn(bool handleIsolated, string thresholds, int target, string members)
         {
             using (TestCatchments data = new TestCatchments())
             {
-                BuilderParameter parameters = data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n20,250\n");
+                BuilderParameter parameters = data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n20," + target + "\n");
                 parameters.RunHandleIsolatedCatchments = handleIsolated;
                 parameters.RunIntactnessThreshold = thresholds;
 
@@ -121,6 +128,8 @@ namespace BenchmarkBuilder.Tests
             {
                 BuilderParameter parameters = data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n40,100\n");
                 parameters.ConstructBenchmarks = false;
+                // The threshold is above the seed's intactness but not applied.
+                parameters.RunIntactnessThreshold = "0.85";
                 parameters.RunOutputUpstreamCatchments = true;
                 parameters.RunOutputDownstreamCatchments = true;
                 parameters.RunOutputHydrologyMetrics = true;
