@@ -12,9 +12,9 @@ namespace BenchmarkBuilder.Models.CatchmentModel
     /// </summary>
     class CatchmentTable
     {
-        public string Filename { get; private set; }
+        private readonly string _filename;
+
         public List<Catchment> Records { get; private set; }
-        public int RecordCount { get; private set; }
 
         public CatchmentTable(CatchmentNeighbourTable nbrTable, string filename, string tablename,
                               string arealandheader, string areawaterheader, string uidheader,
@@ -23,7 +23,7 @@ namespace BenchmarkBuilder.Models.CatchmentModel
                               string streamlengthheader, string intactnessheader, string zoneheader,
                               string isolatedheader)
         {
-            Filename = filename;
+            _filename = filename;
             ReadFile(filename, tablename, arealandheader, areawaterheader, uidheader, catchnumheader,
                      subsubcodeheader, basinheader, order1header, order2header, order3header,
                      streamlengthheader, intactnessheader, zoneheader, isolatedheader);
@@ -93,7 +93,6 @@ namespace BenchmarkBuilder.Models.CatchmentModel
             int zoneidx = GetHeaderIndex(tableReader, zoneheader, "Zone");
             int isolatedidx = GetHeaderIndex(tableReader, isolatedheader, "Isolated");
 
-            int recordCount = 0;
             List<string> data;
             while ((data = tableReader.ReadRow()) != null)
             {
@@ -115,12 +114,9 @@ namespace BenchmarkBuilder.Models.CatchmentModel
 
                 // Add record
                 catchments.Add(entry);
-
-                recordCount++;
             }
 
             Records = catchments;
-            RecordCount = recordCount;
         }
 
         private static int GetHeaderIndex(TableReader tableReader, string header, string name)
@@ -155,7 +151,7 @@ namespace BenchmarkBuilder.Models.CatchmentModel
 
         private InvalidDataException InvalidValue(TableReader tableReader, string val, string name)
         {
-            return new InvalidDataException(name + " is invalid in PAT data source.\n\n" + Filename + "\nValue: " + val + "\nRow: " + tableReader.CurrentRow);
+            return new InvalidDataException(name + " is invalid in PAT data source.\n\n" + _filename + "\nValue: " + val + "\nRow: " + tableReader.CurrentRow);
         }
     }
 }
