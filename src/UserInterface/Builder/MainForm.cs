@@ -192,6 +192,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			_mainStatusStripCPUStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
 
 			// Background workers label on status strip
+			_mainStatusStrip.Items.Add(_mainStatusStripWorkersImageStatusLabel);
 			_mainStatusStripWorkersImageStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
 
 			// Send events to presenter
@@ -292,7 +293,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 
 		/// <summary>
 		/// Also called after Options closes, so the worker count shown picks up a changed
-		/// NumberOfBackgroundWorkers. Each call adds the workers image label to the strip again.
+		/// NumberOfBackgroundWorkers.
 		/// </summary>
 		private void InitializeStatusStrip()
 		{
