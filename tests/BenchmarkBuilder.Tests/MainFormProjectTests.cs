@@ -1,0 +1,78 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using BenchmarkBuilder.Builder;
+using BenchmarkBuilder.Configuration.Setup;
+using BenchmarkBuilder.UserInterface.Builder;
+using Xunit;
+
+namespace BenchmarkBuilder.Tests
+{
+    /// <summary>
+    /// The main window's project jobs, through its presenter; needs a display (xvfb-run here).
+    /// </summary>
+    public class MainFormProjectTests
+    {
+        /// <summary>
+        /// Every project value the view shows: the Seed*, Run*, OutputDirectory, PAT* and Nbr* properties.
+        /// </summary>
+        private static string[] ProjectValues(IBuilderView view)
+        {
+            return typeof(IBuilderView).GetProperties().Where(p => Regex.IsMatch(p.Name, "^(Seed|Run|Output|PAT|Nbr)"))
+                .Select(p => p.Name + "=" + p.GetValue(view)).ToArray();
+        }
+
+        [Fact]
+        public void SavedProjectOpensWithTheSameValuesAndIsFirstInRecentProjects()
+        {
+            // The setup file sits beside the executable; whatever was there is put back afterwards.
+            string setupPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "setup.xml");
+            byte[] oldSetup = File.Exists(setupPath) ? File.ReadAllBytes(setupPath) : null;
+            using (TestCatchments data = new TestCatchments())
+            using (MainForm form = new MainForm())
+            {
+                try
+                {
+                    BuilderPresenter presenter = new BuilderPresenter(form, new BuilderService());
+                    form.Initialize(presenter);
+                    form.Show();
+                    presenter.CreatingNewProject();
+                    form.SeedFilename = data.Write("seeds.csv", "Name,AreaTarget,Catchnum\nR1,400,30,10\n");
+                    form.SeedType = SeedTypes.Reserve;
+                    form.SeedReserveNameHeader = "Name";
+                    form.SeedAreaTargetType = AreaTargetType.Water;
+                    form.RunConstructBenchmarks = true;
+                    form.RunIntactnessThreshold = "0.5,0.7";
+                    form.RunAreaTargetMultiplier = "2";
+                    form.RunOutputDownstreamCatchments = true;
+                    form.OutputDirectory = Path.Combine(data.Dir, "out");
+                    form.PATFilename = Path.Combine(data.Dir, "pat.csv");
+                    form.PATAreaLandHeader = "AreaLand";
+                    form.PATUIdHeader = "UId";
+                    form.NbrFilename = Path.Combine(data.Dir, "nbr.csv");
+                    form.NbrNeighbourHeader = "Neighbour";
+                    string[] saved = ProjectValues(form);
+                    string project = Path.Combine(data.Dir, "project.xml");
+
+                    presenter.SavingProject(project);
+                    presenter.ClosingProject();
+                    Assert.Equal("", form.SeedFilename);
+                    presenter.OpeningProject(project);
+
+                    Assert.Equal(saved, ProjectValues(form));
+                    Assert.Equal(project, new Setup(setupPath).Root.RecentProjects.Files.First());
+                }
+                finally
+                {
+                    form.Close();
+                    File.Delete(setupPath);
+                    if (oldSetup != null)
+                    {
+                        File.WriteAllBytes(setupPath, oldSetup);
+                    }
+                }
+            }
+        }
+    }
+}
