@@ -455,7 +455,8 @@ namespace BenchmarkBuilder.UserInterface.Builder
     {
       if (_isRunning)
       {
-        if (_builderViewObj.AskUserYesNo("Cancel the run?", "Cancel") == DialogResult.Yes)
+        // The run may have ended while the question was open; then there is nothing to cancel.
+        if (_builderViewObj.AskUserYesNo("Cancel the run?", "Cancel") == DialogResult.Yes && _isRunning)
         {
           _builderViewObj.EnableRunPanelCancel(false);
           _builderService.Cancel();
