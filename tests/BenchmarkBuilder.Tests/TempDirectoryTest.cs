@@ -3,10 +3,10 @@ using System.IO;
 
 namespace BenchmarkBuilder.Tests
 {
-    // Gives each test a fresh temporary directory for the files it writes and reads.
+    // Gives each test, or data set, a fresh temporary directory for the files it writes and reads.
     public abstract class TempDirectoryTest : IDisposable
     {
-        protected readonly string Dir = Path.Combine(Path.GetTempPath(), "bbtest_" + Guid.NewGuid().ToString("N"));
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "bbtest_" + Guid.NewGuid().ToString("N"));
 
         protected TempDirectoryTest()
         {

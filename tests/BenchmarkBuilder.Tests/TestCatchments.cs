@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using BenchmarkBuilder.Builder;
 
@@ -9,7 +8,7 @@ namespace BenchmarkBuilder.Tests
     /// (stream code Order1 + Order3 = "10"); 20 and 30 drain into 10, 40 and 50 into 20, 70 into
     /// 40. Catchment 60 lies in basin 2 with the same code as 10. Every catchment has 100 of land.
     /// </summary>
-    internal sealed class TestCatchments : IDisposable
+    internal sealed class TestCatchments : TempDirectoryTest
     {
         public const string Pat =
             "Catchnum,UId,AreaLand,AreaWater,SubSubCode,Basin,Order1,Order2,Order3,StreamLength,Intactness,Zone,Isolated\n" +
@@ -26,11 +25,8 @@ namespace BenchmarkBuilder.Tests
             "10,20\n10,30\n20,10\n20,30\n20,40\n20,50\n30,10\n30,20\n30,60\n" +
             "40,20\n40,50\n40,70\n50,20\n50,40\n60,30\n70,40\n10,999\n";
 
-        public string Dir { get; }
-
         public TestCatchments()
         {
-            Dir = Path.Combine(Path.GetTempPath(), "bbtest_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Dir, "out"));
             Write("pat.csv", Pat);
             Write("nbr.csv", Neighbours);
@@ -63,11 +59,6 @@ namespace BenchmarkBuilder.Tests
                 NbrFilename = Path.Combine(Dir, "nbr.csv"), NbrTable = "nbr", NbrCatchnumHeader = "Catchnum",
                 NbrNeighbourHeader = "Neighbour"
             };
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(Dir, true);
         }
     }
 }
