@@ -288,7 +288,7 @@ namespace BenchmarkBuilder
         {
 
             string usage = "Usage: " + Path.GetFileName(Application.ExecutablePath) +
-                        " <builder output file> <builder output area file> <builder upstream file> <builder downstream file> <benchmark level intactness> <area target proportion> <benchmark identifier> <summary enabled> <summary intactness values> <summary area target proportions>";
+                        " handler <builder output file> <builder output area land file> <builder output area water file> <builder upstream file> <builder downstream file> <benchmark level intactness> <area target proportion> <benchmark identifier> <summary enabled> <summary intactness values> <summary area target proportions>";
 
             if (cmdArgs.Length == 13)
             {

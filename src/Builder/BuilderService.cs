@@ -455,9 +455,9 @@ namespace BenchmarkBuilder.Builder
 
             // initialise workers...
             int numWorkers = NumberOfBackgroundWorkers;
-            // A worker count of zero means "use one worker per processor core". If the core count
-            // comes back as zero, one worker is used.
-            if (numWorkers == 0)
+            // A worker count below one means "use one worker per processor core". If the core
+            // count comes back as zero, one worker is used.
+            if (numWorkers < 1)
             {
                 CPUInformation info = new CPUInformation();
                 info.GetCPUCount();
@@ -506,7 +506,8 @@ namespace BenchmarkBuilder.Builder
 
         /// <summary>
         /// Builds the argument object for one seed and starts the worker on it. An empty intactness
-        /// threshold becomes a single threshold of 0, and an empty area multiplier becomes 1.
+        /// threshold, or any threshold when not constructing, becomes a single threshold of 0, and
+        /// an empty area multiplier becomes 1.
         /// </summary>
         private void SeedCatchmentStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
@@ -514,7 +515,7 @@ namespace BenchmarkBuilder.Builder
             BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _strmOrdered,
                                         SeedTypes.Catchment, seed, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
-                                        string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>(){0} : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
+                                        !BuilderParameters.ConstructBenchmarks || string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>(){0} : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
                                         !string.IsNullOrEmpty(BuilderParameters.RunAreaTargetMultiplier.Trim()) ? Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier) : 1,
                                         BuilderParameters.RunAreaTargetType,
                                         BuilderParameters.RunHandleIsolatedCatchments,
@@ -656,9 +657,9 @@ namespace BenchmarkBuilder.Builder
 
             // initialise workers...
             int numWorkers = NumberOfBackgroundWorkers;
-            // Zero means one worker per processor core, with a fallback of one worker when the
-            // core count is zero.
-            if (numWorkers == 0)
+            // Below one means one worker per processor core, with a fallback of one worker when
+            // the core count is zero.
+            if (numWorkers < 1)
             {
                 CPUInformation info = new CPUInformation();
                 info.GetCPUCount();
@@ -704,8 +705,8 @@ namespace BenchmarkBuilder.Builder
         }
 
         /// <summary>
-        /// Starts a worker on the reserve at the given index. An empty threshold becomes 0, and an
-        /// empty multiplier becomes 1.
+        /// Starts a worker on the reserve at the given index. An empty threshold, or any threshold
+        /// when not constructing, becomes 0, and an empty multiplier becomes 1.
         /// </summary>
         private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int argsSeedListIndex)
         {
@@ -713,7 +714,7 @@ namespace BenchmarkBuilder.Builder
             BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _strmOrdered,
                                         SeedTypes.Reserve, seedReserve, argsSeedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
-                                        string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>() { 0 } : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
+                                        !BuilderParameters.ConstructBenchmarks || string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>() { 0 } : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
                                         !string.IsNullOrEmpty(BuilderParameters.RunAreaTargetMultiplier.Trim()) ? Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier) : 1,
                                         BuilderParameters.RunAreaTargetType,
                                         BuilderParameters.RunHandleIsolatedCatchments,
@@ -1129,7 +1130,7 @@ namespace BenchmarkBuilder.Builder
         /// <summary>
         /// Validates the inputs before any loading. The three input files and the output directory
         /// must exist. When constructing benchmarks, every comma-separated threshold must be
-        /// numeric and within 0-1, and the multiplier must be numeric.
+        /// numeric and within 0-1. The multiplier must always be numeric.
         /// </summary>
         private bool CheckParameters()
         {
@@ -1169,11 +1170,11 @@ namespace BenchmarkBuilder.Builder
                         return false;
                     }
                 }
-                if (!Numeric.IsNumeric(BuilderParameters.RunAreaTargetMultiplier))
-                {
-                    OnParameterError("Area Target Multiplier must be a number! - " + BuilderParameters.RunAreaTargetMultiplier);
-                    return false;
-                }
+            }
+            if (!Numeric.IsNumeric(BuilderParameters.RunAreaTargetMultiplier))
+            {
+                OnParameterError("Area Target Multiplier must be a number! - " + BuilderParameters.RunAreaTargetMultiplier);
+                return false;
             }
             if (!Directory.Exists(BuilderParameters.OutputDirectory))
             {

@@ -80,13 +80,33 @@ namespace BenchmarkBuilder.CombineRanker
             CatchmentAreaTable catchAreaTable = null;
             if (cat != null)
             {
-                catchAreaTable = new CatchmentAreaTable(cat.Filename, Path.GetFileNameWithoutExtension(cat.Filename), cat.AreaLandFieldName, cat.AreaWaterFieldName, cat.CatchnumFieldName);
+                // A wrong field name or a bad value in the table is reported like an invalid
+                // ranker file, before anything starts.
+                try
+                {
+                    catchAreaTable = new CatchmentAreaTable(cat.Filename, Path.GetFileNameWithoutExtension(cat.Filename), cat.AreaLandFieldName, cat.AreaWaterFieldName, cat.CatchnumFieldName);
+                }
+                catch (Exception err)
+                {
+                    this.IsRunning = false;
+                    OnError(new StatusEventArgs(err.Message));
+                    return;
+                }
             }
 
             List<RankerFile> rankerFiles = new List<RankerFile>();
             for (int i = 0; i < _rankerFilenames.Count; i++)
             {
-                RankerFile rankerFile = ReadRankerFile(_rankerFilenames[i]);
+                RankerFile rankerFile;
+                try
+                {
+                    rankerFile = ReadRankerFile(_rankerFilenames[i]);
+                }
+                catch (FormatException)
+                {
+                    // A numeric catchnum that is not an integer, such as 3.0
+                    rankerFile = null;
+                }
                 if (rankerFile == null)
                 {
                     StatusEventArgs seArgs = new StatusEventArgs("Invalid ranker file!\n" + _rankerFilenames[i]);

@@ -169,9 +169,7 @@ namespace BenchmarkBuilder.CombineRanker
                                 }
                             }
 
-                            // The scoring rules match step two, but the rounding here is to 4
-                            // decimals instead of 1, so a value like 49.96% fails a 50% threshold
-                            // here and passes in step two.
+                            // The scoring rules and the rounding to 1 decimal match step two.
                             if (currentCatchCount > 0)
                             {
                                 double percentOverlap1;
@@ -193,8 +191,8 @@ namespace BenchmarkBuilder.CombineRanker
                                         / (double)sourceRankerLine.SortedCatchments.Count * 100;
                                 }
 
-                                if (Math.Round(percentOverlap1, 4) >= arg.OverlapPercent
-                                    && Math.Round(percentOverlap2, 4) >= arg.OverlapPercent)
+                                if (Math.Round(percentOverlap1, 1) >= arg.OverlapPercent
+                                    && Math.Round(percentOverlap2, 1) >= arg.OverlapPercent)
                                 {
                                     // The line at j is removed, not the source line at i, so a
                                     // line earlier in the list wins over the overlapping lines

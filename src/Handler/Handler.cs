@@ -129,41 +129,39 @@ namespace BenchmarkBuilder.Handler
                     }
                 }
 
-                // Build the list of summary intactness values
-                List<double> intactnessList = new List<double>();
-                // The summary lists are never validated in CheckParameters. A null string throws
-                // NullReferenceException and a non-numeric item throws FormatException, both
-                // outside the try block, so the exception escapes without raising
-                // ProcessorFinished and leaves IsRunning true.
-                if (HandlerParameters.SummaryEnabled)
-                {
-                    string[] tempIntVals = HandlerParameters.SummaryIntactnessValues.Split(',');
-                    foreach (string t in tempIntVals)
-                    {
-                        intactnessList.Add(Convert.ToDouble(t));
-                    }
-                }
-
-                // Build the list of summary area target proportion values
-                List<double> summaryAreaTargetList = new List<double>();
-                if (HandlerParameters.SummaryEnabled)
-                {
-                    string[] tempIntVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
-                    foreach (string t in tempIntVals)
-                    {
-                        summaryAreaTargetList.Add(Convert.ToDouble(t));
-                    }
-                }
-
-                HandlerProcessor proc = new HandlerProcessor();
-                // The handler forwards processor status as ProcessorStatusChanged. It is never
-                // detached; the processor is local to this call.
-                proc.StatusChanged += HandlerProcessor_StatusChanged;
-                // Only exceptions from Process are turned into ProcessorError. ProcessorFinished
-                // still fires afterwards, so listeners must check ProcessorHasError to tell
-                // success from failure.
+                // The summary lists are never validated in CheckParameters, so they are converted
+                // inside the try: an empty or non-numeric item is reported as a processor error.
                 try
                 {
+                    // Build the list of summary intactness values
+                    List<double> intactnessList = new List<double>();
+                    if (HandlerParameters.SummaryEnabled)
+                    {
+                        string[] tempIntVals = HandlerParameters.SummaryIntactnessValues.Split(',');
+                        foreach (string t in tempIntVals)
+                        {
+                            intactnessList.Add(Convert.ToDouble(t));
+                        }
+                    }
+
+                    // Build the list of summary area target proportion values
+                    List<double> summaryAreaTargetList = new List<double>();
+                    if (HandlerParameters.SummaryEnabled)
+                    {
+                        string[] tempIntVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
+                        foreach (string t in tempIntVals)
+                        {
+                            summaryAreaTargetList.Add(Convert.ToDouble(t));
+                        }
+                    }
+
+                    HandlerProcessor proc = new HandlerProcessor();
+                    // The handler forwards processor status as ProcessorStatusChanged. It is never
+                    // detached; the processor is local to this call.
+                    proc.StatusChanged += HandlerProcessor_StatusChanged;
+                    // Exceptions from Process and from the summary lists are turned into
+                    // ProcessorError. ProcessorFinished still fires afterwards, so listeners must
+                    // check ProcessorHasError to tell success from failure.
                     proc.Process(HandlerParameters.BuilderOutputFilename,
                                     HandlerParameters.BuilderOutputAreaLandFilename,
                                     HandlerParameters.BuilderOutputAreaWaterFilename,
@@ -282,10 +280,10 @@ namespace BenchmarkBuilder.Handler
         /// </summary>
         public string GetStatsFilename()
         {
-            // Returns null when the output file is missing or intactness is not numeric. Callers
-            // can use this method before RunHandlerProcessor, so it repeats those checks instead
-            // of relying on CheckParameters.
-            if (File.Exists(HandlerParameters.BuilderOutputFilename) && Numeric.IsNumeric(HandlerParameters.BenchmarkLevelIntactness))
+            // Returns null when the output file is missing or intactness or area target proportion
+            // is not numeric. Callers can use this method before RunHandlerProcessor, so it
+            // repeats those checks instead of relying on CheckParameters.
+            if (File.Exists(HandlerParameters.BuilderOutputFilename) && Numeric.IsNumeric(HandlerParameters.BenchmarkLevelIntactness) && Numeric.IsNumeric(HandlerParameters.AreaTargetProportion))
             {
                 string tempFile = Path.GetFileNameWithoutExtension(HandlerParameters.BuilderOutputFilename);
                 string tempPath = Path.GetDirectoryName(HandlerParameters.BuilderOutputFilename);
@@ -294,8 +292,7 @@ namespace BenchmarkBuilder.Handler
                 string tempI = Math.Round(Convert.ToDouble(HandlerParameters.BenchmarkLevelIntactness) * 100, 0).ToString();
                 // Unlike intactness, AreaTargetProportion is validated as 0-100 rather than 0-1,
                 // yet it is also multiplied by 100 here. A target of 25 gives "_t2500", while 0.25
-                // gives "_t25". It is also converted without a numeric check, so a non-numeric
-                // value throws here.
+                // gives "_t25".
                 string tempT = Math.Round(Convert.ToDouble(HandlerParameters.AreaTargetProportion) * 100, 0).ToString();
                 string retFile;
                 if (HandlerParameters.UniquenessEnabled)

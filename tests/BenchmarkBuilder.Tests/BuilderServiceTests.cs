@@ -27,10 +27,10 @@ namespace BenchmarkBuilder.Tests
             }
         }
 
-        private static RunResult Run(BuilderParameter parameters)
+        private static RunResult Run(BuilderParameter parameters, int workers = 2)
         {
             RunResult result = new RunResult { OutputDirectory = parameters.OutputDirectory };
-            BuilderService service = new BuilderService { BuilderParameters = parameters, NumberOfBackgroundWorkers = 2 };
+            BuilderService service = new BuilderService { BuilderParameters = parameters, NumberOfBackgroundWorkers = workers };
             ManualResetEventSlim ended = new ManualResetEventSlim();
             service.ProcessorFinished += (s, e) => { result.Finished = true; ended.Set(); };
             service.ProcessorCancelled += (s, e) => ended.Set();
@@ -128,19 +128,24 @@ namespace BenchmarkBuilder.Tests
             {
                 BuilderParameter parameters = data.Parameters(SeedTypes.Catchment, "Catchnum,AreaTarget\n40,100\n");
                 parameters.ConstructBenchmarks = false;
-                // The threshold is above the seed's intactness but not applied.
-                parameters.RunIntactnessThreshold = "0.85";
+                // The threshold is not read without constructing.
+                parameters.RunIntactnessThreshold = "abc";
                 parameters.RunOutputUpstreamCatchments = true;
                 parameters.RunOutputDownstreamCatchments = true;
                 parameters.RunOutputHydrologyMetrics = true;
 
-                RunResult result = Run(parameters);
+                // Below one worker means one per core.
+                RunResult result = Run(parameters, -1);
 
                 AssertRow(result.Rows("_ROW.csv").Single(), "PB_40", new[] { 100, 100, 0.8, 100, 0.8, 0, 0, 1.0 }, "40");
                 // 70 drains into 40; 40 drains through 20 to 10. 60 has 10's code in another basin.
                 Assert.Equal(new[] { "PB_40,PB_40,70" }, result.Rows("_ROW_UPSTREAM_CATCHMENTS.csv"));
                 Assert.Equal(new[] { "PB_40,PB_40,10,20" }, result.Rows("_ROW_DOWNSTREAM_CATCHMENTS.csv"));
                 Assert.Equal(new[] { "PB_40,PB_40,100,0.9,5,220,0.7909,50" }, result.Rows("_HYDROLOGY_METRICS.csv"));
+
+                // The multiplier is checked all the same.
+                parameters.RunAreaTargetMultiplier = "x2";
+                Assert.Equal(new[] { "Area Target Multiplier must be a number! - x2" }, Run(parameters).Errors);
             }
         }
 

@@ -61,11 +61,41 @@ namespace BenchmarkBuilder.Tests
             Assert.Equal(new[] { Header, "R1" + Stats + "1,3,5", "S2" + Stats + "40,41,42" }, File.ReadAllLines(Path.Combine(Dir, "out.csv")));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AnOverlapIsRoundedAlikeWithinOneFileAndAcrossTwo(bool split)
+        {
+            // B's land is 4996 of A's 10000: 49.96 %, which counts as 50 %.
+            string cat = Write("cat.csv", "CATCHNUM,AREA_LAND,AREA_WATER", "1,4996,0", "2,5004,0", "9,1,0");
+            string a = "A" + Stats + "1,2", b = "B" + Stats + "1", c = "C" + Stats + "9";
+            string first = split ? Write("r1.csv", Header, a) : Write("r1.csv", Header, a, b);
+            string second = split ? Write("r2.csv", Header, b, c) : Write("r2.csv", Header, c);
+
+            Combine(50, OverlapType.ByArea, new CatchmentAttributeTable(cat, "AREA_LAND", "AREA_WATER", "CATCHNUM"), first, second);
+
+            Assert.Equal(new[] { Header, a, c }, File.ReadAllLines(Path.Combine(Dir, "out.csv")));
+        }
+
         [Fact]
-        public void UnreadableRankerFileEndsTheRunWithItsError()
+        public void WrongAttributeFieldEndsTheRunWithItsError()
+        {
+            string cat = Write("cat.csv", "CATCHNUM,AREA_LAND,AREA_WATER", "1,1,0");
+            string ranker = Write("r1.csv", Header, "R1" + Stats + "1");
+
+            Combine(100, OverlapType.ByArea, new CatchmentAttributeTable(cat, "NOSUCH", "AREA_WATER", "CATCHNUM"), ranker, ranker);
+
+            Assert.Equal(new[] { "Area land header incorrect for Catchment Attribute data source!" }, _errors);
+            Assert.False(File.Exists(Path.Combine(Dir, "out.csv")));
+        }
+
+        [Theory]
+        [InlineData("R1,100,150")]
+        [InlineData("R1,100,150,0.9,120,0.9,30,0.9,1.2,3.0")]
+        public void UnreadableRankerFileEndsTheRunWithItsError(string badLine)
         {
             string good = Write("r1.csv", Header, "R1" + Stats + "1");
-            string bad = Write("bad.csv", Header, "R1,100,150");
+            string bad = Write("bad.csv", Header, badLine);
 
             Combine(100, OverlapType.ByCount, null, good, bad);
 

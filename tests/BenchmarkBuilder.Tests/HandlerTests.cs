@@ -10,10 +10,11 @@ namespace BenchmarkBuilder.Tests
     {
         private const string Header = "# Builder Version: 1.0.0, Seed File: seeds.csv ( 4 seeds ), Area Target Type = Land, Area Target Multiplier = 1, Catchment-level Intactness >= 0.8, Date/Time: 2026_01_01_0000, ROW STRUCTURE: Name, PBx, Area Target (m2), Area of whole PB (m2), Area Weighted Intactness of whole PB, Area of terrestrial component of PB (m2), Area Weighted Intactness of terrestrial component of PB, Area of aquatic component of PB (m2), Area Weighted Intactness of aquatic component of PB, Area target proportion, Seed, 2nd catchment added, 3rd catchment added, ...";
         private const string BA = "100,150,0.9,120,0.9,30,0.9,1.2";
+        private readonly List<string> _errors = new List<string>();
 
         // Writes a builder output set (row, area land/water, upstream, downstream) for the given
-        // rows "name,stats,seed,catchnums..." and runs the handler on it as the command line does.
-        private List<string> RunHandler(params string[] rows)
+        // rows "name,stats,seed,catchnums..." and sets the handler up on it as the command line does.
+        private HandlerService Prepare(params string[] rows)
         {
             string prefix = Path.Combine(Dir, "2026_01_01_0000");
             var rowFile = new List<string> { Header };
@@ -53,12 +54,16 @@ namespace BenchmarkBuilder.Tests
                 SummaryAreaTargetProportions = "1"
             };
             var service = new HandlerService(param);
-            var errors = new List<string>();
-            service.ProcessorError += (s, e) => errors.Add(e.Status);
-            service.ParameterError += (s, e) => errors.Add(e.Status);
-            service.RunHandlerProcessor();
-            Assert.Empty(errors);
-            return rowFile;
+            service.ProcessorError += (s, e) => _errors.Add(e.Status);
+            service.ParameterError += (s, e) => _errors.Add(e.Status);
+            return service;
+        }
+
+        private List<string> RunHandler(params string[] rows)
+        {
+            Prepare(rows).RunHandlerProcessor();
+            Assert.Empty(_errors);
+            return Output("2026_01_01_0000_ROW.csv").ToList();
         }
 
         private string[] Output(string name)
@@ -96,6 +101,22 @@ namespace BenchmarkBuilder.Tests
 
             Assert.Equal(new[] { rows[0], rows[1], rows[3] }, Output("2026_01_01_0000_ROW_Unique.csv"));
             Assert.Equal(new[] { "OID,A,C", "1,900,902" }, Output("2026_01_01_0000_ROW_BLIT_i80_t100_UPSTREAM_CATCHMENTS_COLUMN.csv"));
+        }
+
+        [Fact]
+        public void UnreadableSummaryListIsReportedAndStatsNameNeedsANumericProportion()
+        {
+            HandlerService service = Prepare("A," + BA + ",10,11");
+            bool finished = false;
+            service.ProcessorFinished += (s, e) => finished = !service.IsRunning;
+            service.HandlerParameters.SummaryIntactnessValues = "0.6;0.8";
+
+            service.RunHandlerProcessor();
+
+            Assert.True(finished);
+            Assert.Single(_errors);
+            service.HandlerParameters.AreaTargetProportion = "";
+            Assert.Null(service.GetStatsFilename());
         }
     }
 }

@@ -239,10 +239,9 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             }
             else
             {
-                // This creates an empty file as a test of whether the path can be written to. The
-                // file is left on disk, so an empty output file exists even if a later check
-                // returns early or the run fails.
-                try { using (File.Create (outFilename)) { } }
+                // This creates an empty file as a test of whether the path can be written to, and
+                // removes it again once the test has passed.
+                try { using (File.Create (outFilename)) { } File.Delete (outFilename); }
                 catch
                 {
                     MessageBoxEx.Show (this, "Output filename is not valid:\n" + outFilename, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -250,9 +249,10 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
                 }
             }
             CatchmentAttributeTable areaTable = null;
-            // The table is loaded only for by-area removal with a path entered. Otherwise null is
-            // passed to Process. The combo box texts may be empty when no header matched.
-            if (string.IsNullOrEmpty (this.catchmentAttributeTableTextBox.Text) == false && this.byAreaRadioButton.Checked == true)
+            // The table is loaded only for by-area removal, where an empty path does not exist.
+            // Otherwise null is passed to Process. The combo box texts may be empty when no header
+            // matched.
+            if (this.byAreaRadioButton.Checked == true)
             {
                 if (File.Exists (this.catchmentAttributeTableTextBox.Text) == true)
                 {
