@@ -505,9 +505,9 @@ namespace BenchmarkBuilder.Builder
         }
 
         /// <summary>
-        /// Builds the argument object for one seed and starts the worker on it. An empty intactness
-        /// threshold, or any threshold when not constructing, becomes a single threshold of 0, and
-        /// an empty area multiplier becomes 1.
+        /// Builds the argument object for one seed and starts the worker on it. The thresholds and
+        /// multiplier have passed CheckParameters; when not constructing, the thresholds are not
+        /// read and a single threshold of 0 is given.
         /// </summary>
         private void SeedCatchmentStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
@@ -515,8 +515,8 @@ namespace BenchmarkBuilder.Builder
             BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _strmOrdered,
                                         SeedTypes.Catchment, seed, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
-                                        !BuilderParameters.ConstructBenchmarks || string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>(){0} : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
-                                        !string.IsNullOrEmpty(BuilderParameters.RunAreaTargetMultiplier.Trim()) ? Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier) : 1,
+                                        BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>(){0},
+                                        Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier),
                                         BuilderParameters.RunAreaTargetType,
                                         BuilderParameters.RunHandleIsolatedCatchments,
                                         BuilderParameters.RunOutputUpstreamCatchments,
@@ -705,8 +705,8 @@ namespace BenchmarkBuilder.Builder
         }
 
         /// <summary>
-        /// Starts a worker on the reserve at the given index. An empty threshold, or any threshold
-        /// when not constructing, becomes 0, and an empty multiplier becomes 1.
+        /// Starts a worker on the reserve at the given index. As for catchment seeds, the thresholds
+        /// are read only when constructing; otherwise a single threshold of 0 is given.
         /// </summary>
         private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int argsSeedListIndex)
         {
@@ -714,8 +714,8 @@ namespace BenchmarkBuilder.Builder
             BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _strmOrdered,
                                         SeedTypes.Reserve, seedReserve, argsSeedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
-                                        !BuilderParameters.ConstructBenchmarks || string.IsNullOrEmpty(BuilderParameters.RunIntactnessThreshold.Trim()) ? new List<double>() { 0 } : Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
-                                        !string.IsNullOrEmpty(BuilderParameters.RunAreaTargetMultiplier.Trim()) ? Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier) : 1,
+                                        BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>() { 0 },
+                                        Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier),
                                         BuilderParameters.RunAreaTargetType,
                                         BuilderParameters.RunHandleIsolatedCatchments,
                                         BuilderParameters.RunOutputUpstreamCatchments,

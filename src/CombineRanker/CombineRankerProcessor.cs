@@ -97,16 +97,7 @@ namespace BenchmarkBuilder.CombineRanker
             List<RankerFile> rankerFiles = new List<RankerFile>();
             for (int i = 0; i < _rankerFilenames.Count; i++)
             {
-                RankerFile rankerFile;
-                try
-                {
-                    rankerFile = ReadRankerFile(_rankerFilenames[i]);
-                }
-                catch (FormatException)
-                {
-                    // A numeric catchnum that is not an integer, such as 3.0
-                    rankerFile = null;
-                }
+                RankerFile rankerFile = ReadRankerFile(_rankerFilenames[i]);
                 if (rankerFile == null)
                 {
                     StatusEventArgs seArgs = new StatusEventArgs("Invalid ranker file!\n" + _rankerFilenames[i]);
@@ -497,9 +488,9 @@ namespace BenchmarkBuilder.CombineRanker
 
         /// <summary>
         /// The first line is the header. Each later line needs a name and then at least 8 numeric
-        /// fields, with any fields after those read as catchment IDs. One line that is short or not
-        /// numeric makes the whole file invalid (null). An empty file gives a file with no header
-        /// and no lines.
+        /// fields, with any fields after those read as integer catchment IDs. One line that is short,
+        /// not numeric or with a catchment ID such as 3.0 makes the whole file invalid (null). An
+        /// empty file gives a file with no header and no lines.
         /// </summary>
         private RankerFile ReadRankerFile(String rankerFilename)
         {
@@ -525,7 +516,7 @@ namespace BenchmarkBuilder.CombineRanker
                     {
                         for (int i = 1; i < items.Length; i++)
                         {
-                            if (Numeric.IsNumeric(items[i]) == false)
+                            if (Numeric.IsNumeric(items[i]) == false || (i >= 9 && Numeric.IsInteger(items[i]) == false))
                             {
                                 return null;
                             }
