@@ -565,6 +565,12 @@ namespace BenchmarkBuilder.Builder
                 ExtendedBackgroundWorker worker = (ExtendedBackgroundWorker)sender;
                 _completedCount++;
                 OnProcessorProgressChanged(_completedCount);
+                if (e.Error != null)
+                {
+                    // A worker that threw stops the whole run, as a missing reserve catchment does.
+                    Cancel();
+                    OnProcessorError(e.Error.Message);
+                }
                 if ((!e.Cancelled) && (IsRunning))
                 {
                     // _seedRunCount counts seeds started so far. After this increment it is one
@@ -782,6 +788,11 @@ namespace BenchmarkBuilder.Builder
                 ExtendedBackgroundWorker worker = (ExtendedBackgroundWorker)sender;
                 _completedCount++;
                 OnProcessorProgressChanged(_completedCount);
+                if (e.Error != null)
+                {
+                    Cancel();
+                    OnProcessorError(e.Error.Message);
+                }
                 if ((!e.Cancelled) && (IsRunning))
                 {
                     // After this increment, _seedRunCount - 1 is the next unstarted seed index.
