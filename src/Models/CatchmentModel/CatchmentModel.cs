@@ -139,9 +139,7 @@ namespace BenchmarkBuilder.Models.CatchmentModel
 
                 // Catchnum
                 string val = data[catchnumidx].Trim();
-                // IsNumeric admits non-integers, which then make Convert.ToInt32 throw rather than
-                // raise the InvalidDataException with row details.
-                if (Numeric.IsNumeric(val))
+                if (Numeric.IsInteger(val))
                 {
                     entry.Catchnum = Convert.ToInt32(val);
                 }
@@ -152,7 +150,7 @@ namespace BenchmarkBuilder.Models.CatchmentModel
 
                 // Neighbour Catchnum
                 val = data[nbrcatchnumidx].Trim();
-                if (Numeric.IsNumeric(val))
+                if (Numeric.IsInteger(val))
                 {
                     entry.NeighbourCatchnum = Convert.ToInt32(val);
                 }

@@ -220,10 +220,7 @@ namespace BenchmarkBuilder.Models.SeedModel
                     for (int i=catchnumidx; i<data.Count; i++)
                     {
                         val = data[i];
-                        // Each value is tested with IsNumeric but converted with ToInt32, so a
-                        // value with a fractional part passes this test and then fails in the
-                        // conversion.
-                        if (Quamezo.Utilities.Numeric.IsNumeric(val))
+                        if (Quamezo.Utilities.Numeric.IsInteger(val))
                         {
                             entry.Catchnums.Add(System.Convert.ToInt32(val));
                         }
