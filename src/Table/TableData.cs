@@ -57,34 +57,36 @@ namespace BenchmarkBuilder.Table
             DataTable outputDataTable = tableDataSet.Tables.Add();
 
             // Make datatable columns
-            foreach (TableHeaderInfo info in TableInfo.GetHeaders(textPathInfo.FullName))
+            // An empty file has no headers (null) and gives a table with no columns.
+            foreach (TableHeaderInfo info in TableInfo.GetHeaders(textPathInfo.FullName) ?? new List<TableHeaderInfo>())
             {
                 outputDataTable.Columns.Add(info.Name, typeof(string));
             }
 
             // Add data to table
-            TextReader tr = new StreamReader(new FileStream(textPathInfo.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite));
-            tr.ReadLine(); // Ignore the header line
-            string lineval;
-            while ((lineval = tr.ReadLine()) != null)
+            using (TextReader tr = new StreamReader(new FileStream(textPathInfo.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
             {
-                string[] parts = lineval.Split(new string[] { "," }, StringSplitOptions.None);
-
-                DataRow newRow = outputDataTable.Rows.Add();
-                for (int i = 0; i < parts.Length; i++ )
+                tr.ReadLine(); // Ignore the header line
+                string lineval;
+                while ((lineval = tr.ReadLine()) != null)
                 {
-                    if (i < outputDataTable.Columns.Count)
+                    string[] parts = lineval.Split(new string[] { "," }, StringSplitOptions.None);
+
+                    DataRow newRow = outputDataTable.Rows.Add();
+                    for (int i = 0; i < parts.Length; i++ )
                     {
-                        newRow[i] = parts[i].Replace("\"", "");
-                    }
-                    else
-                    {
-                        outputDataTable.Columns.Add("Field" + i, typeof(string));
-                        newRow[i] = parts[i].Replace("\"", "");
+                        if (i < outputDataTable.Columns.Count)
+                        {
+                            newRow[i] = parts[i].Replace("\"", "");
+                        }
+                        else
+                        {
+                            outputDataTable.Columns.Add("Field" + i, typeof(string));
+                            newRow[i] = parts[i].Replace("\"", "");
+                        }
                     }
                 }
             }
-            tr.Close();
             
             return tableDataSet;
         }

@@ -27,7 +27,8 @@ namespace BenchmarkBuilder.Table
 		{
 			FileType = FileUtils.GetFileType(filename);
 
-			List<TableHeaderInfo> headers = TableInfo.GetHeaders(filename);
+			// An empty text file has no headers (null), so no header is found in it.
+			List<TableHeaderInfo> headers = TableInfo.GetHeaders(filename) ?? new List<TableHeaderInfo>();
 			Headers = headers;
 
 			switch (FileType)
