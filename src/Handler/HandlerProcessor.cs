@@ -195,229 +195,231 @@ namespace BenchmarkBuilder.Handler
 
             if (File.Exists(outputRowFile))
             {
-                TextReader tr = new StreamReader(new FileStream(outputRowFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-
-                _header = tr.ReadLine();
-
-                string[] parts = _header.Split(new string[] { "," }, StringSplitOptions.None);
-                // A valid header has at least 20 comma-separated fields. Fields 0 to 9 are stats
-                // labels, and data rows carry catchnums from column 10 on.
-                if (parts.Length < 20)
+                using (TextReader tr = new StreamReader(new FileStream(outputRowFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
-                    throw new InvalidFileTypeException(outputRowFile + "\n\nFile does not appear to be a builder output row file.\nHeader is incorrect.");
-                }
 
-                var seedName = parts[0];
-                var areaTargetName = parts[1];
-                var ACL3_1OBJECTIDName = parts[2];
-                var areaName = parts[3];
-                var awiName = parts[4];
-                var areaLandName = parts[5];
-                var awiLandName = parts[6];
-                var areaWaterName = parts[7];
-                var awiWaterName = parts[8];
-                var targetPropName = parts[9];
-                var seedname = parts[RowFileSeedColumn];
-                var catchmentName = parts[11];
+                    _header = tr.ReadLine();
 
-                //determine target type from output row file
-                string[] labelValue = ACL3_1OBJECTIDName.Split(new char[] { '=' });
-                if (labelValue.Length > 1)
-                {
-                    string targetType = labelValue[1].Trim();
-                    // Enum.IsDefined is case-sensitive, so the name must match an enum member
-                    // exactly even though Parse ignores case.
-                    if (Enum.IsDefined(typeof(AreaTargetType), targetType))
-                    {
-                        AreaTargetType tmpAreaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
-                        _areaTargetType = tmpAreaTargetType;
-                    }
-                    else
+                    string[] parts = _header.Split(new string[] { "," }, StringSplitOptions.None);
+                    // A valid header has at least 20 comma-separated fields. Fields 0 to 9 are stats
+                    // labels, and data rows carry catchnums from column 10 on.
+                    if (parts.Length < 20)
                     {
                         throw new InvalidFileTypeException(outputRowFile + "\n\nFile does not appear to be a builder output row file.\nHeader is incorrect.");
                     }
-                }
-                //END determine target type
 
-                int lineCount = 0;
-                string line;
-                while ((line = tr.ReadLine()) != null)
-                {
-                    lineCount++;
-                    string[] values = line.Split(new string[] { "," }, StringSplitOptions.None);
-                    if (values.Length < 7)
-                    {
-                        throw new InvalidFileTypeException(outputRowFile + "\n\nFile does not appear to be an Builder output row file.\nRow: " + lineCount);
-                    }
-                    string seedvalue;
-                    double areaTargetValue = 0,
-                            areaValue = 0,
-                            awiValue = 0,
-                            areaLandValue = 0,
-                            awiLandValue = 0,
-                            areaWaterValue = 0,
-                            awiWaterValue = 0,
-                            targetpropValue = 0;
+                    var seedName = parts[0];
+                    var areaTargetName = parts[1];
+                    var ACL3_1OBJECTIDName = parts[2];
+                    var areaName = parts[3];
+                    var awiName = parts[4];
+                    var areaLandName = parts[5];
+                    var awiLandName = parts[6];
+                    var areaWaterName = parts[7];
+                    var awiWaterName = parts[8];
+                    var targetPropName = parts[9];
+                    var seedname = parts[RowFileSeedColumn];
+                    var catchmentName = parts[11];
 
-                    seedvalue = values[0];
-
-                    //area target
-                    string value = values[2];
-                    if (Numeric.IsNumeric(value))
+                    //determine target type from output row file
+                    string[] labelValue = ACL3_1OBJECTIDName.Split(new char[] { '=' });
+                    if (labelValue.Length > 1)
                     {
-                        areaTargetValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Area target is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //area
-                    value = values[3];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        areaValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Area of whole PB is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //awi
-                    value = values[4];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        awiValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("AWI of whole PB is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //area land
-                    value = values[5];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        areaLandValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Area of terrestrial is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //awi land
-                    value = values[6];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        awiLandValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("AWI intactness of terrestrial is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //area water
-                    value = values[7];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        areaWaterValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Area of aquatic is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //awi water
-                    value = values[8];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        awiWaterValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("AWI intactness of aquatic is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //area target proportion
-                    value = values[9];
-                    if (Numeric.IsNumeric(value))
-                    {
-                        targetpropValue = Convert.ToDouble(value);
-                    }
-                    else
-                    {
-                        throw new InvalidDataException("Area target proportion not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
-                    }
-
-                    //aggregation model - set area target proportion
-                    AggregationStatistic newAggStat = new AggregationStatistic(areaTargetValue);
-
-                    newAggStat.CumulativeArea_LandWater = areaValue;
-                    newAggStat.AreaWeightedMeanIntactness_LandWater = awiValue;
-                    newAggStat.CumulativeArea_Land = areaLandValue;
-                    newAggStat.AreaWeightedMeanIntactness_Land = awiLandValue;
-                    newAggStat.CumulativeArea_Water = areaWaterValue;
-                    newAggStat.AreaWeightedMeanIntactness_Water = awiWaterValue;
-                    newAggStat.AreaTargetProportion = targetpropValue;
-                    List<HandlerCatchment> catchments = new List<HandlerCatchment>();
-
-                    // Catchments start at the seed column, so Catchments[0] is always the seed.
-                    // Later matching against the area files and the up/downstream files depends on
-                    // this.
-                    for (int i = RowFileSeedColumn; i < values.Length; i++)
-                    {
-                        int catchnumvalue = 0;
-
-                        value = values[i];
-                        if (Numeric.IsInteger(value))
+                        string targetType = labelValue[1].Trim();
+                        // Enum.IsDefined is case-sensitive, so the name must match an enum member
+                        // exactly even though Parse ignores case.
+                        if (Enum.IsDefined(typeof(AreaTargetType), targetType))
                         {
-                            catchnumvalue = Convert.ToInt32(value);
+                            AreaTargetType tmpAreaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
+                            _areaTargetType = tmpAreaTargetType;
                         }
                         else
                         {
-                            throw new InvalidDataException("Catchnum is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount + " Col: " + (i + 1));
+                            throw new InvalidFileTypeException(outputRowFile + "\n\nFile does not appear to be a builder output row file.\nHeader is incorrect.");
                         }
-                        HandlerCatchment catchment = new HandlerCatchment(catchnumvalue);
-                        catchments.Add(catchment);
                     }
+                    //END determine target type
 
-                    HandlerBenchmark newHandlerBenchmark = new HandlerBenchmark(catchments, newAggStat);
-                    newHandlerBenchmark.Name = seedvalue;
-                    // A sorted copy is kept for the merge walks. Catchments keeps file order so
-                    // the seed stays first and area columns line up by position.
-                    List<HandlerCatchment> sortedCatchments = new List<HandlerCatchment>();
-                    sortedCatchments.AddRange(catchments);
-                    sortedCatchments.Sort();
-
-                    newHandlerBenchmark.SortedCatchments = sortedCatchments;
-
-                    //determine if area exceeds target
-                    if (newHandlerBenchmark.AggregationStats.CumulativeArea_LandWater >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
+                    int lineCount = 0;
+                    string line;
+                    while ((line = tr.ReadLine()) != null)
                     {
-                        newHandlerBenchmark.IsLandWaterAreaExceedsTarget = true;
-                    }
+                        lineCount++;
+                        string[] values = line.Split(new string[] { "," }, StringSplitOptions.None);
+                        if (values.Length < 7)
+                        {
+                            throw new InvalidFileTypeException(outputRowFile + "\n\nFile does not appear to be an Builder output row file.\nRow: " + lineCount);
+                        }
+                        string seedvalue;
+                        double areaTargetValue = 0,
+                                areaValue = 0,
+                                awiValue = 0,
+                                areaLandValue = 0,
+                                awiLandValue = 0,
+                                areaWaterValue = 0,
+                                awiWaterValue = 0,
+                                targetpropValue = 0;
 
-                    if (newHandlerBenchmark.AggregationStats.CumulativeArea_Land >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
-                    {
-                        newHandlerBenchmark.IsLandAreaExceedsTarget = true;
-                    }
+                        seedvalue = values[0];
 
-                    if (newHandlerBenchmark.AggregationStats.CumulativeArea_Water >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
-                    {
-                        newHandlerBenchmark.IsWaterAreaExceedsTarget = true;
-                    }
+                        //area target
+                        string value = values[2];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            areaTargetValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Area target is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
 
-                    //determine if AWI threshold is exceeded
-                    if (newHandlerBenchmark.AggregationStats.AreaWeightedMeanIntactness_LandWater >= _benchmarkIntactness)
-                    {
-                        newHandlerBenchmark.IsAWILandWaterExceedsThreshold = true;
-                    }
+                        //area
+                        value = values[3];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            areaValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Area of whole PB is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
 
-                    //assume all are unique at first.
-                    newHandlerBenchmark.IsUnique = true;
-                    handlerBenchmarks.Add(newHandlerBenchmark);
-                }//end while loop, read row from file
-                tr.Close();
+                        //awi
+                        value = values[4];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            awiValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("AWI of whole PB is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //area land
+                        value = values[5];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            areaLandValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Area of terrestrial is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //awi land
+                        value = values[6];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            awiLandValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("AWI intactness of terrestrial is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //area water
+                        value = values[7];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            areaWaterValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Area of aquatic is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //awi water
+                        value = values[8];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            awiWaterValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("AWI intactness of aquatic is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //area target proportion
+                        value = values[9];
+                        if (Numeric.IsNumeric(value))
+                        {
+                            targetpropValue = Convert.ToDouble(value);
+                        }
+                        else
+                        {
+                            throw new InvalidDataException("Area target proportion not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                        }
+
+                        //aggregation model - set area target proportion
+                        AggregationStatistic newAggStat = new AggregationStatistic(areaTargetValue);
+
+                        newAggStat.CumulativeArea_LandWater = areaValue;
+                        newAggStat.AreaWeightedMeanIntactness_LandWater = awiValue;
+                        newAggStat.CumulativeArea_Land = areaLandValue;
+                        newAggStat.AreaWeightedMeanIntactness_Land = awiLandValue;
+                        newAggStat.CumulativeArea_Water = areaWaterValue;
+                        newAggStat.AreaWeightedMeanIntactness_Water = awiWaterValue;
+                        newAggStat.AreaTargetProportion = targetpropValue;
+                        List<HandlerCatchment> catchments = new List<HandlerCatchment>();
+
+                        // Catchments start at the seed column, so Catchments[0] is always the seed.
+                        // Later matching against the area files and the up/downstream files depends on
+                        // this.
+                        for (int i = RowFileSeedColumn; i < values.Length; i++)
+                        {
+                            int catchnumvalue = 0;
+
+                            value = values[i];
+                            if (Numeric.IsInteger(value))
+                            {
+                                catchnumvalue = Convert.ToInt32(value);
+                            }
+                            else
+                            {
+                                throw new InvalidDataException("Catchnum is not a number in output row file.\n\n" + outputRowFile + "\nValue: " + value + "\nRow: " + lineCount + " Col: " + (i + 1));
+                            }
+                            HandlerCatchment catchment = new HandlerCatchment(catchnumvalue);
+                            catchments.Add(catchment);
+                        }
+
+                        HandlerBenchmark newHandlerBenchmark = new HandlerBenchmark(catchments, newAggStat);
+                        newHandlerBenchmark.Name = seedvalue;
+                        // A sorted copy is kept for the merge walks. Catchments keeps file order so
+                        // the seed stays first and area columns line up by position.
+                        List<HandlerCatchment> sortedCatchments = new List<HandlerCatchment>();
+                        sortedCatchments.AddRange(catchments);
+                        sortedCatchments.Sort();
+
+                        newHandlerBenchmark.SortedCatchments = sortedCatchments;
+
+                        //determine if area exceeds target
+                        if (newHandlerBenchmark.AggregationStats.CumulativeArea_LandWater >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
+                        {
+                            newHandlerBenchmark.IsLandWaterAreaExceedsTarget = true;
+                        }
+
+                        if (newHandlerBenchmark.AggregationStats.CumulativeArea_Land >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
+                        {
+                            newHandlerBenchmark.IsLandAreaExceedsTarget = true;
+                        }
+
+                        if (newHandlerBenchmark.AggregationStats.CumulativeArea_Water >= (newHandlerBenchmark.AggregationStats.AreaTarget * _areaTargetProportion))
+                        {
+                            newHandlerBenchmark.IsWaterAreaExceedsTarget = true;
+                        }
+
+                        //determine if AWI threshold is exceeded
+                        if (newHandlerBenchmark.AggregationStats.AreaWeightedMeanIntactness_LandWater >= _benchmarkIntactness)
+                        {
+                            newHandlerBenchmark.IsAWILandWaterExceedsThreshold = true;
+                        }
+
+                        //assume all are unique at first.
+                        newHandlerBenchmark.IsUnique = true;
+                        handlerBenchmarks.Add(newHandlerBenchmark);
+                    }//end while loop, read row from file
+                    tr.Close();
+                }
             }
             else
             {
@@ -1568,48 +1570,50 @@ namespace BenchmarkBuilder.Handler
     private List<HandlerBenchmarkRow> ReadUpDownstreamRowFile(string upDownstreamRowFile, List<HandlerBenchmark> handlerBenchmarks, ColumnFileType fileType)
     {
       List<HandlerBenchmarkRow> benchmarkRows = new List<HandlerBenchmarkRow>();
-      TextReader tr = new StreamReader(new FileStream(upDownstreamRowFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
       int lineCount = 0;
-      string line;
-      while ((line = tr.ReadLine()) != null)
+      using (TextReader tr = new StreamReader(new FileStream(upDownstreamRowFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
       {
-        if (lineCount > 0)
+        string line;
+        while ((line = tr.ReadLine()) != null)
         {
-          HandlerBenchmarkRow benchmarkRow = new HandlerBenchmarkRow();
-          benchmarkRow.Catchments = new List<int>();
-          string[] parts = line.Split(new string[] { "," }, StringSplitOptions.None);
-          // Row n belongs to benchmark n of the output row file. This selection uses IsUnique, not
-          // IsPercentUnique, so up/downstream files cover all unique BAs regardless of percent
-          // settings. Field 0 becomes the column heading and catchnums start at field 2.
-          HandlerBenchmark hb = handlerBenchmarks[lineCount - 1];
-          if (hb.IsUnique && IsAreaTargetTypeBenchmarkArea(hb))
+          if (lineCount > 0)
           {
-            for (int i = 0; i < parts.Length; i++)
+            HandlerBenchmarkRow benchmarkRow = new HandlerBenchmarkRow();
+            benchmarkRow.Catchments = new List<int>();
+            string[] parts = line.Split(new string[] { "," }, StringSplitOptions.None);
+            // Row n belongs to benchmark n of the output row file. This selection uses IsUnique, not
+            // IsPercentUnique, so up/downstream files cover all unique BAs regardless of percent
+            // settings. Field 0 becomes the column heading and catchnums start at field 2.
+            HandlerBenchmark hb = handlerBenchmarks[lineCount - 1];
+            if (hb.IsUnique && IsAreaTargetTypeBenchmarkArea(hb))
             {
-              if (i <= 1)
+              for (int i = 0; i < parts.Length; i++)
               {
-                benchmarkRow.BenchmarkID = parts[0];
-              }
-              else
-              {
-                string value = parts[i];
-                try
+                if (i <= 1)
                 {
-                  int catchnum = Convert.ToInt32(value);
-                  benchmarkRow.Catchments.Add(catchnum);
+                  benchmarkRow.BenchmarkID = parts[0];
                 }
-                catch
+                else
                 {
-                  throw new InvalidDataException("Invalid catchnum in builder " + Enum.GetName(typeof(ColumnFileType), fileType) + " row file.\n\n" + upDownstreamRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                  string value = parts[i];
+                  try
+                  {
+                    int catchnum = Convert.ToInt32(value);
+                    benchmarkRow.Catchments.Add(catchnum);
+                  }
+                  catch
+                  {
+                    throw new InvalidDataException("Invalid catchnum in builder " + Enum.GetName(typeof(ColumnFileType), fileType) + " row file.\n\n" + upDownstreamRowFile + "\nValue: " + value + "\nRow: " + lineCount);
+                  }
                 }
               }
+              benchmarkRows.Add(benchmarkRow);
             }
-            benchmarkRows.Add(benchmarkRow);
           }
+          lineCount++;
         }
-        lineCount++;
+        tr.Close();
       }
-      tr.Close();
 
       // lineCount includes the header. Fewer than 2 means there were no data rows, and this check
       // runs only after the whole file has been read.
