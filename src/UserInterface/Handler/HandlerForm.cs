@@ -1092,23 +1092,25 @@ namespace BenchmarkBuilder.UserInterface.Handler
         /// </summary>
         public string GetFilename(string currentFilename, FileDialogFilter fileFilters)
         {
-            FileDialog oDlg = new OpenFileDialog();
-            oDlg.Filter = fileFilters.FilterString;
-            oDlg.FilterIndex = 0;
-
-            // current filename if it exists
-            if ((System.IO.File.Exists(currentFilename) == true) && (System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(currentFilename)) == true))
+            using (FileDialog oDlg = new OpenFileDialog())
             {
-                oDlg.InitialDirectory = System.IO.Path.GetDirectoryName(currentFilename);
-                string filenameExt = System.IO.Path.GetExtension(currentFilename);
-                // The filter index comes from the extension, so a path with no matching filter
-                // depends on what GetIndex returns.
-                oDlg.FilterIndex = fileFilters.GetIndex(filenameExt);
-            }
+                oDlg.Filter = fileFilters.FilterString;
+                oDlg.FilterIndex = 0;
 
-            if (oDlg.ShowDialog() == DialogResult.OK)
-            {
-                return oDlg.FileName;
+                // current filename if it exists
+                if ((System.IO.File.Exists(currentFilename) == true) && (System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(currentFilename)) == true))
+                {
+                    oDlg.InitialDirectory = System.IO.Path.GetDirectoryName(currentFilename);
+                    string filenameExt = System.IO.Path.GetExtension(currentFilename);
+                    // The filter index comes from the extension, so a path with no matching filter
+                    // depends on what GetIndex returns.
+                    oDlg.FilterIndex = fileFilters.GetIndex(filenameExt);
+                }
+
+                if (oDlg.ShowDialog() == DialogResult.OK)
+                {
+                    return oDlg.FileName;
+                }
             }
             return null;
         }
@@ -1139,6 +1141,7 @@ namespace BenchmarkBuilder.UserInterface.Handler
                 this._builderDownstreamFilenameTextBox.Enabled = enable;
                 this._benchmarkIntactnessTextBox.Enabled = enable;
                 this._areaTargetProportionTextBox.Enabled = enable;
+                this._benchmarkIdentifierTextBox.Enabled = enable;
                 // Setting Enabled here also enables the uniqueness group box, which
                 // InitializeControls started disabled.
                 this._uniquenessGroupBox.Enabled = enable;
@@ -1177,8 +1180,8 @@ namespace BenchmarkBuilder.UserInterface.Handler
         }
 
         /// <summary>
-        /// Only the designer container is disposed here. The bitmaps and tooltip created in code
-        /// are not added to components.
+        /// The bitmaps, icon and tooltip created in code are not added to components, so they are
+        /// disposed here after the controls that show them.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -1186,7 +1189,16 @@ namespace BenchmarkBuilder.UserInterface.Handler
             {
                 components.Dispose();
             }
+            Icon icon = this.Icon;
             base.Dispose(disposing);
+            if (disposing)
+            {
+                icon.Dispose();
+                this._toolTip.Dispose();
+                this._openFileImage.Dispose();
+                this._inputImage.Dispose();
+                this._invalidImage.Dispose();
+            }
         }
 
         #region Windows Form Designer generated code
