@@ -27,6 +27,7 @@ namespace Quamezo.UI
             set
             {
                 _canDisableContents = value;
+                EnableControls(_isChecked);
             }
         }
 
@@ -82,7 +83,7 @@ namespace Quamezo.UI
         {
             base.OnControlAdded(e);
             //Set the initial state of the new control
-            e.Control.Enabled = _isChecked;
+            e.Control.Enabled = _isChecked || !CanDisableContents;
         }
 
         protected override void OnPaint(PaintEventArgs e)

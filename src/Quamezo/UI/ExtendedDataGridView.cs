@@ -66,8 +66,9 @@ namespace Quamezo.UI
                             return;
                         }
                     }
-                    // When a cell is hit, base handling can run twice, here and again below.
+                    // When a cell is hit, base handling runs here once and the press ends.
                     base.OnMouseDown(e);
+                    return;
                 }
                 else if (hitTest.Type == DataGridViewHitTestType.RowHeader)
                 {

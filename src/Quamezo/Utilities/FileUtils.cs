@@ -120,11 +120,11 @@ namespace Quamezo.Utilities
             StringBuilder sb = new StringBuilder();
             string relativePath;
             
-            // When the target is at least as deep as the input, the result starts at "." and lists
-            // the remaining target parts. For input C:\a\b and target C:\a\b\c.txt it gives
-            // .\c.txt.
+            // When the target is inside the input, every input part shared, the result starts at
+            // "." and lists the remaining target parts. For input C:\a\b and target C:\a\b\c.txt
+            // it gives .\c.txt.
             if(matchIndex <= relativeToParts.Length 
-                && relativeToParts.Length >= inputParts.Length 
+                && matchIndex == inputParts.Length 
                 && matchIndex > 1)
             {//the parts directory match but the one in InputPath is longer than relativeToPath
                 sb.Append(".");
@@ -216,7 +216,11 @@ namespace Quamezo.Utilities
                         //At this point the file lengths are different
                         if (intFile1count != intFile2count)
                         {
-                            eof = fs1.Position;
+                            // The shared bytes of the block are compared first; if they all match,
+                            // the first byte past the shorter file is the difference.
+                            int shared = 0;
+                            while (shared < Math.Min(intFile1count, intFile2count) && objFile1Block[shared] == objFile2Block[shared]) { shared++; }
+                            eof = fs1.Position - intFile1count + shared;
                             break;
                         }
                         //now we are at the end of BOTH files
@@ -232,9 +236,11 @@ namespace Quamezo.Utilities
                         {
                             if (BitConverter.ToInt64(objFile1Block, i * 8) != BitConverter.ToInt64(objFile2Block, i * 8))
                             {
-                                // Gives the offset of the 8-byte word that differs, rounded down
-                                // to a multiple of 8 within the block.
-                                return fs1.Position - intFile1count + (i * 8);
+                                // Steps through the 8-byte word that differs to its first
+                                // differing byte.
+                                int index = i * 8;
+                                while (objFile1Block[index] == objFile2Block[index]) { index++; }
+                                return fs1.Position - intFile1count + index;
                             }
                         }
                     }

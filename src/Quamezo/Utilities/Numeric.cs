@@ -53,7 +53,7 @@ namespace Quamezo.Utilities
             {
                 if (IsNumeric(tval))
                 {
-                    dblist.Add(Convert.ToDouble(tval));
+                    dblist.Add(Double.Parse(tval, NumberStyles.Any, NumberFormatInfo.InvariantInfo));
                 }
                 else
                 {
