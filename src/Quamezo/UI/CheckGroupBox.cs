@@ -172,12 +172,12 @@ namespace Quamezo.UI
         }
 
         /// <summary>
-        /// Draws an etched frame with a dark line and then a light line offset by one pixel,
-        /// leaving the caption gap in the top edge open.
+        /// Draws an etched frame with a dark line, in BorderColor when set, and then a light line
+        /// offset by one pixel, leaving the caption gap in the top edge open.
         /// </summary>
         private void DrawBorder(Graphics g, Rectangle borderRect, Rectangle textRect)
         {
-            Pen darkPen = new Pen(SystemColors.ControlDark);
+            Pen darkPen = new Pen(BorderColor.IsEmpty ? SystemColors.ControlDark : BorderColor);
             Point start = new Point(borderRect.Left, borderRect.Top);
             Point end = new Point(textRect.Left, borderRect.Top);
             g.DrawLine(darkPen, start, end);

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace Quamezo.UI
 {
     /// <summary>
-    /// A group box with a configurable border style. BorderColor is exposed, but the frame is drawn
-    /// with system colours.
+    /// A group box with a configurable border style. The frame's dark line takes BorderColor when
+    /// set, else the system colour.
     /// </summary>
     public class ExtendedGroupBox : GroupBox
     {
@@ -79,7 +79,7 @@ namespace Quamezo.UI
                 return;
             }
 
-            Pen darkPen = new Pen(SystemColors.ControlDark);
+            Pen darkPen = new Pen(BorderColor.IsEmpty ? SystemColors.ControlDark : BorderColor);
             Point start = new Point(borderRect.Left, borderRect.Top);
             Point end = new Point(textRect.Left, borderRect.Top);
             g.DrawLine(darkPen, start, end);

@@ -97,37 +97,43 @@ namespace Quamezo.Utilities
 
             // Values are summed over every returned instance, so a machine with two sockets of 4
             // cores each gives ProcessorCoreCount 8.
-            ManagementObjectSearcher compsysquery = new ManagementObjectSearcher("Select * from Win32_ComputerSystem");
-            foreach (ManagementObject mo in compsysquery.Get())
+            using (ManagementObjectSearcher compsysquery = new ManagementObjectSearcher("Select * from Win32_ComputerSystem"))
+            using (ManagementObjectCollection compsysobjects = compsysquery.Get())
             {
-                string strpropval = GetManagementObjectProperty(mo, "NumberOfProcessors");
-                // A property that is missing or not an integer adds nothing to the sum rather than
-                // failing the whole count.
-                if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                foreach (ManagementObject mo in compsysobjects)
                 {
-                    compsyscpucount += Convert.ToInt32(strpropval);
-                }
+                    string strpropval = GetManagementObjectProperty(mo, "NumberOfProcessors");
+                    // A property that is missing or not an integer adds nothing to the sum rather than
+                    // failing the whole count.
+                    if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                    {
+                        compsyscpucount += Convert.ToInt32(strpropval);
+                    }
 
-                strpropval = GetManagementObjectProperty(mo, "NumberOfLogicalProcessors");
-                if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
-                {
-                    compsyslogicalcpucount += Convert.ToInt32(strpropval);
+                    strpropval = GetManagementObjectProperty(mo, "NumberOfLogicalProcessors");
+                    if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                    {
+                        compsyslogicalcpucount += Convert.ToInt32(strpropval);
+                    }
                 }
             }
 
-            ManagementObjectSearcher processorquery = new ManagementObjectSearcher("Select * from Win32_Processor");
-            foreach (ManagementObject mo in processorquery.Get())
+            using (ManagementObjectSearcher processorquery = new ManagementObjectSearcher("Select * from Win32_Processor"))
+            using (ManagementObjectCollection processorobjects = processorquery.Get())
             {
-                string strpropval = GetManagementObjectProperty(mo, "NumberOfCores");
-                if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                foreach (ManagementObject mo in processorobjects)
                 {
-                    processorcorecount += Convert.ToInt32(strpropval);
-                }
+                    string strpropval = GetManagementObjectProperty(mo, "NumberOfCores");
+                    if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                    {
+                        processorcorecount += Convert.ToInt32(strpropval);
+                    }
 
-                strpropval = GetManagementObjectProperty(mo, "NumberOfLogicalProcessors");
-                if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
-                {
-                    processorlogicalcpucount += Convert.ToInt32(strpropval);
+                    strpropval = GetManagementObjectProperty(mo, "NumberOfLogicalProcessors");
+                    if (!String.IsNullOrEmpty(strpropval) && Numeric.IsInteger(strpropval))
+                    {
+                        processorlogicalcpucount += Convert.ToInt32(strpropval);
+                    }
                 }
             }
 
@@ -165,8 +171,8 @@ namespace Quamezo.Utilities
         #region Helper Functions
 
         /// <summary>
-        /// Returns an empty string when the object has no property of that name, so callers can
-        /// test with IsNullOrEmpty.
+        /// Returns an empty string when the object has no property of that name, or its value is
+        /// null, so callers can test with IsNullOrEmpty.
         /// </summary>
         private string GetManagementObjectProperty(ManagementObject mo, string propertyName)
         {
@@ -177,7 +183,7 @@ namespace Quamezo.Utilities
             {
                 if (propval.Name == propertyName)
                 {
-                    retvalue = mo.GetPropertyValue(propertyName).ToString();
+                    retvalue = Convert.ToString(mo.GetPropertyValue(propertyName));
                 }
             }
 
