@@ -27,6 +27,7 @@ namespace Quamezo.UI
             set
             {
                 _canDisableContents = value;
+                EnableControls(_isChecked);
             }
         }
 
@@ -82,7 +83,7 @@ namespace Quamezo.UI
         {
             base.OnControlAdded(e);
             //Set the initial state of the new control
-            e.Control.Enabled = _isChecked;
+            e.Control.Enabled = _isChecked || !CanDisableContents;
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -171,12 +172,12 @@ namespace Quamezo.UI
         }
 
         /// <summary>
-        /// Draws an etched frame with a dark line and then a light line offset by one pixel,
-        /// leaving the caption gap in the top edge open.
+        /// Draws an etched frame with a dark line, in BorderColor when set, and then a light line
+        /// offset by one pixel, leaving the caption gap in the top edge open.
         /// </summary>
         private void DrawBorder(Graphics g, Rectangle borderRect, Rectangle textRect)
         {
-            Pen darkPen = new Pen(SystemColors.ControlDark);
+            Pen darkPen = new Pen(BorderColor.IsEmpty ? SystemColors.ControlDark : BorderColor);
             Point start = new Point(borderRect.Left, borderRect.Top);
             Point end = new Point(textRect.Left, borderRect.Top);
             g.DrawLine(darkPen, start, end);
