@@ -795,6 +795,7 @@ namespace BenchmarkBuilder.Controls
                     _patStreamLengthHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
                     _patIntactnessHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
                     _patZoneHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
+                    _patIsolatedHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
 
                     // Dropping a file onto the box replaces its text with the first dropped path.
                     _patFilenameTextBox.AllowDrop = true;
@@ -1382,7 +1383,7 @@ namespace BenchmarkBuilder.Controls
                     if(File.Exists(filename))
                     {
                         // The text is assigned first. Its TextChanged handler loads tables and
-                        // headers before the table list below is rebuilt.
+                        // headers before the table list below is rebuilt and its first table chosen.
                         _patFilenameTextBox.Text = filename;
 
                         List<string> tableNames = TableInfo.GetTables(filename);
@@ -1397,6 +1398,9 @@ namespace BenchmarkBuilder.Controls
                                 {
                                     _patTableComboBox.Items.Add(tableName);
                                 }
+
+                                // Set first item default, as the rebuild cleared the choice
+                                _patTableComboBox.SelectedIndex = 0;
                             }
                         }
                     }
@@ -1423,6 +1427,9 @@ namespace BenchmarkBuilder.Controls
                                 {
                                     _nbrTableComboBox.Items.Add(tableName);
                                 }
+
+                                // Set first item default, as the rebuild cleared the choice
+                                _nbrTableComboBox.SelectedIndex = 0;
                             }
                         }
                     }

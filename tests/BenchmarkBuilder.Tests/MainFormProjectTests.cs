@@ -1,9 +1,12 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using BenchmarkBuilder.Builder;
 using BenchmarkBuilder.Configuration.Setup;
+using BenchmarkBuilder.Controls;
 using BenchmarkBuilder.UserInterface.Builder;
 using Xunit;
 
@@ -72,6 +75,37 @@ namespace BenchmarkBuilder.Tests
                         File.WriteAllBytes(setupPath, oldSetup);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The data panel as the window uses it: files set in code, as opening a project does, keep
+        /// their table chosen, and a user's pick of the Isolated column is reported as a change.
+        /// </summary>
+        [Fact]
+        public void DataPanelKeepsTheTablesOfFilesSetInCodeAndReportsAnIsolatedColumnPick()
+        {
+            using (TestCatchments data = new TestCatchments())
+            using (Form form = new Form())
+            {
+                DataPanel panel = new DataPanel();
+                form.Controls.Add(panel);
+                form.Show();
+                panel.PATFilename = Path.Combine(data.Dir, "pat.csv");
+                panel.NbrFilename = Path.Combine(data.Dir, "nbr.csv");
+                Assert.Equal("pat", panel.PATTable);
+                Assert.Equal("nbr", panel.NbrTable);
+
+                int changes = 0;
+                panel.ValueChanged += delegate { changes++; };
+                ComboBox isolated = (ComboBox)typeof(DataPanel)
+                    .GetField("_patIsolatedHeaderComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                isolated.SelectedItem = "Zone";
+                // What a pick in the list raises, and a choice made in code does not.
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(isolated, new object[] { EventArgs.Empty });
+                Assert.Equal("Zone", panel.PATIsolatedHeader);
+                Assert.Equal(1, changes);
             }
         }
     }
