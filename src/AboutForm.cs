@@ -135,6 +135,10 @@ namespace BenchmarkBuilder
                 {
                     components.Dispose();
                 }
+                if (_logoImage != null)
+                {
+                    _logoImage.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

@@ -764,9 +764,9 @@ namespace BenchmarkBuilder.Controls
 
                     _patIsolatedHeaderStatusPictBox.Width = 10;
                     _patIsolatedHeaderStatusPictBox.Height = 10;
-                    _patIsolatedHeaderStatusPictBox.Left = _patZoneHeaderLabel.Left - 12;
+                    _patIsolatedHeaderStatusPictBox.Left = _patIsolatedHeaderLabel.Left - 12;
                     _patIsolatedHeaderStatusPictBox.Image = _inputImage;
-                    _patIsolatedHeaderStatusPictBox.Top = _patZoneHeaderLabel.Top;
+                    _patIsolatedHeaderStatusPictBox.Top = _patIsolatedHeaderLabel.Top;
                     _patIsolatedHeaderStatusPictBox.Visible = false;
 
 
@@ -1110,7 +1110,7 @@ namespace BenchmarkBuilder.Controls
                 private void PatTableLabel_Click(object sender, EventArgs e)
                 {
                     // Modal preview of the currently chosen file and table, centred on the parent.
-                    TableViewerForm viewer = new TableViewerForm();
+                    using(TableViewerForm viewer = new TableViewerForm())
                     {
                         viewer.StartPosition = FormStartPosition.CenterParent;
                         
@@ -1259,7 +1259,7 @@ namespace BenchmarkBuilder.Controls
                 }
                 private void NbrTableLabel_Click(object sender, EventArgs e)
                 {
-                    TableViewerForm viewer = new TableViewerForm();
+                    using(TableViewerForm viewer = new TableViewerForm())
                     {
                         viewer.StartPosition = FormStartPosition.CenterParent;
                         
@@ -1446,22 +1446,23 @@ namespace BenchmarkBuilder.Controls
                 /// </summary>
                 private string GetFilename(string currentFilename)
                 {
-                    FileDialog dlg = new OpenFileDialog();
-
-                    dlg.Filter = FileFilters.FilterString;
-                    dlg.FilterIndex = FileFilters.Count;
-
-                    if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+                    using(FileDialog dlg = new OpenFileDialog())
                     {
-                        dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
+                        dlg.Filter = FileFilters.FilterString;
+                        dlg.FilterIndex = FileFilters.Count;
 
-                        string extension = Path.GetExtension(currentFilename);
+                        if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+                        {
+                            dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
 
-                        dlg.FilterIndex = FileFilters.GetIndex(extension);
+                            string extension = Path.GetExtension(currentFilename);
+
+                            dlg.FilterIndex = FileFilters.GetIndex(extension);
+                        }
+
+                        // A null result tells the click handlers to leave the text box unchanged.
+                        return (dlg.ShowDialog() == DialogResult.OK) ? dlg.FileName : null;
                     }
-
-                    // A null result tells the click handlers to leave the text box unchanged.
-                    return (dlg.ShowDialog() == DialogResult.OK) ? dlg.FileName : null;
                 }
 
                 /// <summary>

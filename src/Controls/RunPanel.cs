@@ -1102,13 +1102,15 @@ namespace BenchmarkBuilder.Controls
         private void SeedTableLabel_Click(object sender, EventArgs e)
         {
             //Create table viewer form, then show it as a dialog
-            TableViewerForm tableViewerForm = new TableViewerForm();
-            tableViewerForm.StartPosition = FormStartPosition.CenterParent;
-            // The viewer gets the current path and the selected table name, which may be empty
-            // when the file type has no tables.
-            tableViewerForm.Initialize(this, _seedFilenameTextBox.Text, _seedTableComboBox.Text);
-            // Shown modally, so the panel cannot be used until the viewer closes.
-            tableViewerForm.ShowDialog();
+            using (TableViewerForm tableViewerForm = new TableViewerForm())
+            {
+                tableViewerForm.StartPosition = FormStartPosition.CenterParent;
+                // The viewer gets the current path and the selected table name, which may be empty
+                // when the file type has no tables.
+                tableViewerForm.Initialize(this, _seedFilenameTextBox.Text, _seedTableComboBox.Text);
+                // Shown modally, so the panel cannot be used until the viewer closes.
+                tableViewerForm.ShowDialog();
+            }
         }
         /// <summary>
         /// Event handles change in seed types catchment checked.
@@ -1347,16 +1349,18 @@ namespace BenchmarkBuilder.Controls
         {
             // The dialog's result is not checked. The text is updated only when SelectedPath names
             // an existing folder, so cancelling with no prior path changes nothing.
-            FolderBrowserDialog folderDlg = new FolderBrowserDialog();
-            // Set initial directory if one is currently set
-            if (Directory.Exists(_outputDirectoryTextBox.Text))
-                folderDlg.SelectedPath = _outputDirectoryTextBox.Text;
-            //Show the FolderBrowserDialog.
-            folderDlg.ShowDialog();
-            string folderName = folderDlg.SelectedPath;
-            if (Directory.Exists(folderName))
+            using (FolderBrowserDialog folderDlg = new FolderBrowserDialog())
             {
-               _outputDirectoryTextBox.Text = folderName;
+                // Set initial directory if one is currently set
+                if (Directory.Exists(_outputDirectoryTextBox.Text))
+                    folderDlg.SelectedPath = _outputDirectoryTextBox.Text;
+                //Show the FolderBrowserDialog.
+                folderDlg.ShowDialog();
+                string folderName = folderDlg.SelectedPath;
+                if (Directory.Exists(folderName))
+                {
+                   _outputDirectoryTextBox.Text = folderName;
+                }
             }
         }
         /// <summary>
@@ -1435,23 +1439,25 @@ namespace BenchmarkBuilder.Controls
         /// <param name="currentFilename">The current filename of the file.</param>
         private string GetFilename(string currentFilename)
         {
-            FileDialog dlg = new OpenFileDialog();
-            dlg.Filter = this.FileFilters.FilterString;
-            // The last filter is the default, unless the current file's extension picks a
-            // different one below.
-            dlg.FilterIndex = this.FileFilters.Count;
-
-            // Check if the filename exists if so set the initial directory
-            if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+            using (FileDialog dlg = new OpenFileDialog())
             {
-                dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
-                string extension = Path.GetExtension(currentFilename);
-                dlg.FilterIndex = this.FileFilters.GetIndex(extension);
+                dlg.Filter = this.FileFilters.FilterString;
+                // The last filter is the default, unless the current file's extension picks a
+                // different one below.
+                dlg.FilterIndex = this.FileFilters.Count;
+
+                // Check if the filename exists if so set the initial directory
+                if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+                {
+                    dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
+                    string extension = Path.GetExtension(currentFilename);
+                    dlg.FilterIndex = this.FileFilters.GetIndex(extension);
+                }
+                // Returns null on cancel, and callers treat null as "keep the current path".
+                if (dlg.ShowDialog() == DialogResult.OK)
+                { return dlg.FileName; }
+                return null;
             }
-            // Returns null on cancel, and callers treat null as "keep the current path".
-            if (dlg.ShowDialog() == DialogResult.OK)
-            { return dlg.FileName; }
-            return null;
         }
         /// <summary>
         /// Gets the type of seed filename

@@ -435,9 +435,11 @@ namespace BenchmarkBuilder.UserInterface.Builder
 
 		private void AboutToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			AboutForm form = new AboutForm();
-			form.StartPosition = FormStartPosition.CenterParent;
-			form.ShowDialog();
+			using (AboutForm form = new AboutForm())
+			{
+				form.StartPosition = FormStartPosition.CenterParent;
+				form.ShowDialog();
+			}
 		}
 
 		private void Form1_DragEnter(object sender, DragEventArgs e)

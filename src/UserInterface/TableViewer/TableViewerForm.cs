@@ -86,7 +86,7 @@ namespace BenchmarkBuilder.UserInterface.TableViewer
         _tableDataGridView.Refresh();
 
         // Set the row header value for DataGridView.
-        for (int i = 0; i < _tableDataGridView.Rows.Count - 1; i++)
+        for (int i = 0; i < _tableDataGridView.Rows.Count; i++)
           _tableDataGridView.Rows[i].HeaderCell.Value = "1";
 
         _tableDataGridView.Refresh();
