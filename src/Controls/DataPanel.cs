@@ -764,9 +764,9 @@ namespace BenchmarkBuilder.Controls
 
                     _patIsolatedHeaderStatusPictBox.Width = 10;
                     _patIsolatedHeaderStatusPictBox.Height = 10;
-                    _patIsolatedHeaderStatusPictBox.Left = _patZoneHeaderLabel.Left - 12;
+                    _patIsolatedHeaderStatusPictBox.Left = _patIsolatedHeaderLabel.Left - 12;
                     _patIsolatedHeaderStatusPictBox.Image = _inputImage;
-                    _patIsolatedHeaderStatusPictBox.Top = _patZoneHeaderLabel.Top;
+                    _patIsolatedHeaderStatusPictBox.Top = _patIsolatedHeaderLabel.Top;
                     _patIsolatedHeaderStatusPictBox.Visible = false;
 
 
@@ -795,6 +795,7 @@ namespace BenchmarkBuilder.Controls
                     _patStreamLengthHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
                     _patIntactnessHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
                     _patZoneHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
+                    _patIsolatedHeaderComboBox.SelectionChangeCommitted += PatHeaderComboBox_SelectionChangeCommitted;
 
                     // Dropping a file onto the box replaces its text with the first dropped path.
                     _patFilenameTextBox.AllowDrop = true;
@@ -1109,7 +1110,7 @@ namespace BenchmarkBuilder.Controls
                 private void PatTableLabel_Click(object sender, EventArgs e)
                 {
                     // Modal preview of the currently chosen file and table, centred on the parent.
-                    TableViewerForm viewer = new TableViewerForm();
+                    using(TableViewerForm viewer = new TableViewerForm())
                     {
                         viewer.StartPosition = FormStartPosition.CenterParent;
                         
@@ -1258,7 +1259,7 @@ namespace BenchmarkBuilder.Controls
                 }
                 private void NbrTableLabel_Click(object sender, EventArgs e)
                 {
-                    TableViewerForm viewer = new TableViewerForm();
+                    using(TableViewerForm viewer = new TableViewerForm())
                     {
                         viewer.StartPosition = FormStartPosition.CenterParent;
                         
@@ -1382,7 +1383,7 @@ namespace BenchmarkBuilder.Controls
                     if(File.Exists(filename))
                     {
                         // The text is assigned first. Its TextChanged handler loads tables and
-                        // headers before the table list below is rebuilt.
+                        // headers before the table list below is rebuilt and its first table chosen.
                         _patFilenameTextBox.Text = filename;
 
                         List<string> tableNames = TableInfo.GetTables(filename);
@@ -1397,6 +1398,9 @@ namespace BenchmarkBuilder.Controls
                                 {
                                     _patTableComboBox.Items.Add(tableName);
                                 }
+
+                                // Set first item default, as the rebuild cleared the choice
+                                _patTableComboBox.SelectedIndex = 0;
                             }
                         }
                     }
@@ -1423,6 +1427,9 @@ namespace BenchmarkBuilder.Controls
                                 {
                                     _nbrTableComboBox.Items.Add(tableName);
                                 }
+
+                                // Set first item default, as the rebuild cleared the choice
+                                _nbrTableComboBox.SelectedIndex = 0;
                             }
                         }
                     }
@@ -1439,22 +1446,23 @@ namespace BenchmarkBuilder.Controls
                 /// </summary>
                 private string GetFilename(string currentFilename)
                 {
-                    FileDialog dlg = new OpenFileDialog();
-
-                    dlg.Filter = FileFilters.FilterString;
-                    dlg.FilterIndex = FileFilters.Count;
-
-                    if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+                    using(FileDialog dlg = new OpenFileDialog())
                     {
-                        dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
+                        dlg.Filter = FileFilters.FilterString;
+                        dlg.FilterIndex = FileFilters.Count;
 
-                        string extension = Path.GetExtension(currentFilename);
+                        if(File.Exists(currentFilename) && Directory.Exists(Path.GetDirectoryName(currentFilename)))
+                        {
+                            dlg.InitialDirectory = Path.GetDirectoryName(currentFilename);
 
-                        dlg.FilterIndex = FileFilters.GetIndex(extension);
+                            string extension = Path.GetExtension(currentFilename);
+
+                            dlg.FilterIndex = FileFilters.GetIndex(extension);
+                        }
+
+                        // A null result tells the click handlers to leave the text box unchanged.
+                        return (dlg.ShowDialog() == DialogResult.OK) ? dlg.FileName : null;
                     }
-
-                    // A null result tells the click handlers to leave the text box unchanged.
-                    return (dlg.ShowDialog() == DialogResult.OK) ? dlg.FileName : null;
                 }
 
                 /// <summary>
