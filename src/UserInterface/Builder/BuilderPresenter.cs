@@ -399,12 +399,14 @@ namespace BenchmarkBuilder.UserInterface.Builder
       handlerParams.SummaryAreaTargetProportions = setupHandler.SummaryAreaTargetProportions;
 
       HandlerService handlerService = new HandlerService(handlerParams);
-      HandlerForm form = new HandlerForm();
-      HandlerPresenter presenter = new HandlerPresenter(form, handlerService);
-      form.Initialize(presenter);
-      presenter.Initialize();
-      form.StartPosition = FormStartPosition.CenterParent;
-      form.ShowDialog();
+      using (HandlerForm form = new HandlerForm())
+      {
+        HandlerPresenter presenter = new HandlerPresenter(form, handlerService);
+        form.Initialize(presenter);
+        presenter.Initialize();
+        form.StartPosition = FormStartPosition.CenterParent;
+        form.ShowDialog();
+      }
 
       setupHandler.BenchmarkLevelIntactness = handlerParams.BenchmarkLevelIntactness;
       setupHandler.AreaTargetProportion = handlerParams.AreaTargetProportion;
