@@ -500,61 +500,63 @@ namespace BenchmarkBuilder.CombineRanker
             List<RankerLine> rankerLines = new List<RankerLine>();
             rankerFile.Lines = rankerLines;
 
-            TextReader tr = new StreamReader(new FileStream(rankerFilename, FileMode.Open, 
-                FileAccess.Read, FileShare.ReadWrite));
-            String line = tr.ReadLine();
-            if (line != null)
+            using (TextReader tr = new StreamReader(new FileStream(rankerFilename, FileMode.Open, 
+                FileAccess.Read, FileShare.ReadWrite)))
             {
-                RankerHeader rankerHeader = new RankerHeader(line);
-                rankerFile.Header = rankerHeader;
-
-                int rankerLineIndex = 0;
-                while ((line = tr.ReadLine()) != null)
+                String line = tr.ReadLine();
+                if (line != null)
                 {
-                    String[] items = line.Split(new string[] { "," }, StringSplitOptions.None);
-                    if (items.Length >= 9)
+                    RankerHeader rankerHeader = new RankerHeader(line);
+                    rankerFile.Header = rankerHeader;
+
+                    int rankerLineIndex = 0;
+                    while ((line = tr.ReadLine()) != null)
                     {
-                        for (int i = 1; i < items.Length; i++)
+                        String[] items = line.Split(new string[] { "," }, StringSplitOptions.None);
+                        if (items.Length >= 9)
                         {
-                            if (Numeric.IsNumeric(items[i]) == false || (i >= 9 && Numeric.IsInteger(items[i]) == false))
+                            for (int i = 1; i < items.Length; i++)
                             {
-                                return null;
+                                if (Numeric.IsNumeric(items[i]) == false || (i >= 9 && Numeric.IsInteger(items[i]) == false))
+                                {
+                                    return null;
+                                }
                             }
+
+                            RankerLine rankerLine = new RankerLine();
+                            rankerLine.Index = rankerLineIndex;
+                            rankerLine.Name = items[0];
+                            rankerLine.AreaTarget = Convert.ToDouble(items[1]);
+                            rankerLine.AreaOfWholePB = Convert.ToDouble(items[2]);
+                            rankerLine.AreaWeightedIntactnessPB = Convert.ToDouble(items[3]);
+                            rankerLine.AreaTerrestrialPB = Convert.ToDouble(items[4]);
+                            rankerLine.AreaWeightedIntactnessTerrestrialPB = Convert.ToDouble(items[5]);
+                            rankerLine.AreaAquaticPB = Convert.ToDouble(items[6]);
+                            rankerLine.AreaWeightedIntactnessAquaticPB = Convert.ToDouble(items[7]);
+                            rankerLine.AreaTargetProportion = Convert.ToDouble(items[8]);
+
+                            List<CatchmentArea> catchments = new List<CatchmentArea>();
+                            for (int i = 9; i < items.Length; i++)
+                            {
+                                int catchnum = Convert.ToInt32(items[i]);
+                                catchments.Add(new CatchmentArea(0, 0, catchnum));
+                            }
+                            rankerLine.Catchments = catchments;
+
+                            // A sorted copy is kept for the overlap walk, while Catchments keeps the
+                            // input order so the output can be written in that order.
+                            List<CatchmentArea> sortedCatchments = new List<CatchmentArea>();
+                            sortedCatchments.AddRange(catchments);
+                            sortedCatchments.Sort();
+                            rankerLine.SortedCatchments = sortedCatchments;
+
+                            rankerLines.Add(rankerLine);
+                            rankerLineIndex++;
                         }
-
-                        RankerLine rankerLine = new RankerLine();
-                        rankerLine.Index = rankerLineIndex;
-                        rankerLine.Name = items[0];
-                        rankerLine.AreaTarget = Convert.ToDouble(items[1]);
-                        rankerLine.AreaOfWholePB = Convert.ToDouble(items[2]);
-                        rankerLine.AreaWeightedIntactnessPB = Convert.ToDouble(items[3]);
-                        rankerLine.AreaTerrestrialPB = Convert.ToDouble(items[4]);
-                        rankerLine.AreaWeightedIntactnessTerrestrialPB = Convert.ToDouble(items[5]);
-                        rankerLine.AreaAquaticPB = Convert.ToDouble(items[6]);
-                        rankerLine.AreaWeightedIntactnessAquaticPB = Convert.ToDouble(items[7]);
-                        rankerLine.AreaTargetProportion = Convert.ToDouble(items[8]);
-
-                        List<CatchmentArea> catchments = new List<CatchmentArea>();
-                        for (int i = 9; i < items.Length; i++)
+                        else
                         {
-                            int catchnum = Convert.ToInt32(items[i]);
-                            catchments.Add(new CatchmentArea(0, 0, catchnum));
+                            return null;
                         }
-                        rankerLine.Catchments = catchments;
-
-                        // A sorted copy is kept for the overlap walk, while Catchments keeps the
-                        // input order so the output can be written in that order.
-                        List<CatchmentArea> sortedCatchments = new List<CatchmentArea>();
-                        sortedCatchments.AddRange(catchments);
-                        sortedCatchments.Sort();
-                        rankerLine.SortedCatchments = sortedCatchments;
-
-                        rankerLines.Add(rankerLine);
-                        rankerLineIndex++;
-                    }
-                    else
-                    {
-                        return null;
                     }
                 }
             }

@@ -27,6 +27,11 @@ namespace BenchmarkBuilder.Tests
             processor.Error += (s, e) => _errors.Add(e.Status);
             processor.Process(files.ToList(), cat, percent, overlapType, AreaType.LandAreaType, Path.Combine(Dir, "out.csv"), 2);
             Assert.True(SpinWait.SpinUntil(() => !processor.IsRunning, 30000));
+            // Every ranker file that was read, valid or not, is closed again.
+            foreach (string file in files)
+            {
+                File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            }
         }
 
         [Fact]
