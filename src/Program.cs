@@ -497,7 +497,7 @@ namespace BenchmarkBuilder
             }
 
             TimeSpan t = combineRkr.EndTime.Subtract(combineRkr.StartTime);
-            string sTime = t.Hours.ToString("00") + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00");
+            string sTime = ((int)t.TotalHours).ToString("00") + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00");
             Console.WriteLine(error ?? "Finished: " + sTime);
         }
     }

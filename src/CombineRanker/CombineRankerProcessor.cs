@@ -145,6 +145,7 @@ namespace BenchmarkBuilder.CombineRanker
 
         private void RankerFileDuplicateRemover_Cancelled(object sender, EventArgs e)
         {
+            this.IsRunning = false;
             OnCancelled(new EventArgs());
         }
 
@@ -570,7 +571,7 @@ namespace BenchmarkBuilder.CombineRanker
         public void Cancel()
         {
             this.IsCancelled = true;
-            this._fileDuplicateRemover.Cancel();
+            this._fileDuplicateRemover?.Cancel();
         }
 
         /// <summary>

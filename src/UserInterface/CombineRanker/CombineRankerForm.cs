@@ -67,7 +67,8 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
 
         private void InitializeToolTips()
         {
-            this._toolTip = new ToolTip();
+            this.components = new Container();
+            this._toolTip = new ToolTip (this.components);
             this._toolTip.SetToolTip (this.overlapLabel, "A benchmark is removed if it shares, for example, ≥ 80% of its catchments or area with another benchmark.");
             this._toolTip.SetToolTip (this.byCountRadioButton, "A benchmark is removed if it shares, for example, ≥ 80% of its catchments with another benchmark.");
             this._toolTip.SetToolTip (this.byAreaRadioButton, "A benchmark is removed if it shares, for example, ≥ 80% of its area with another benchmark.");
@@ -514,17 +515,19 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
 
         private void CombineRankerProcessor_Finished(object sender, EventArgs e)
         {
-            this._isRunning = false;
             if (this.InvokeRequired == true)
             {
                 this.BeginInvoke ((MethodInvoker)delegate { this.CombineRankerProcessor_Finished (sender, e); });
             }
             else
             {
-                // Only the hours, minutes and seconds fields are shown. For example, 3725 seconds
-                // displays as 01:02:05.
+                // The flag is cleared here on the form's thread, so a click on the Cancel-labelled
+                // button before this runs still cancels and does not start a new run.
+                this._isRunning = false;
+                // Whole hours, minutes and seconds are shown. For example, 3725 seconds displays as
+                // 01:02:05, and 26 hours as 26:00:00.
                 var ts = this._combineRankerFilesProcessor.EndTime.Subtract (this._combineRankerFilesProcessor.StartTime);
-                string time = ts.Hours.ToString ("00") + ":" + ts.Minutes.ToString ("00") + ":" + ts.Seconds.ToString ("00");
+                string time = ((int)ts.TotalHours).ToString ("00") + ":" + ts.Minutes.ToString ("00") + ":" + ts.Seconds.ToString ("00");
                 this.toolStripStatusLabel1.Text = "Finished | " + time;
                 this.combineButton.Text = "Combine";
                 this.combineButton.Enabled = true;
