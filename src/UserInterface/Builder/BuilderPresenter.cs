@@ -551,7 +551,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
     private void BuilderService_ProcessorFinished(object sender, EventArgs e)
     {
       TimeSpan t = _builderService.FinishTime.Subtract(_builderService.StartTime);
-      _builderViewObj.ShowProgressStatus("Finished: " + t.Hours.ToString("00") + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00"));
+      _builderViewObj.ShowProgressStatus("Finished: " + ((int)t.TotalHours).ToString("00") + ":" + t.Minutes.ToString("00") + ":" + t.Seconds.ToString("00"));
       EndRun();
     }
 
