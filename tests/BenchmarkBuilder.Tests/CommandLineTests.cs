@@ -55,6 +55,20 @@ namespace BenchmarkBuilder.Tests
         }
 
         [Fact]
+        public void CombineRankerTakesAFractionalPercentage()
+        {
+            using (TestCatchments data = new TestCatchments())
+            {
+                // The two benchmarks share 2 of their 3 catchments, 66.7 %: at 66.5 one of them goes.
+                string first = data.Write("first.csv", "Unique BAs: header\nBM_1,10,10,1,10,1,0,0,1,1,2,3\n");
+                string second = data.Write("second.csv", "Unique BAs: header\nBM_2,10,10,1,10,1,0,0,1,2,3,4\n");
+                string combined = Path.Combine(data.Dir, "combined.csv");
+                Assert.Contains("Finished", RunExe("combineranker " + first + "," + second + " 66.5 ByCount " + combined));
+                Assert.Single(File.ReadAllLines(combined).Skip(1));
+            }
+        }
+
+        [Fact]
         public void CombineRankerWithAnUnreadableRankerFileEndsWithItsMessage()
         {
             using (TestCatchments data = new TestCatchments())
