@@ -194,17 +194,17 @@ namespace Quamezo.Utilities
         /// <returns>The index of the first byte that is difference in the file</returns>
         public static long FileDifference(string filename1, string filename2)
         {
-            FileInfo fi = new FileInfo(filename1);
-            FileInfo fi2 = new FileInfo(filename2);
+            FileInfo fileInfo1 = new FileInfo(filename1);
+            FileInfo fileInfo2 = new FileInfo(filename2);
 
             byte[] objFile1Block = new byte[BufferSize];
             byte[] objFile2Block = new byte[BufferSize];
 
-            long eof;
+            long difference;
             //open file
-            using (FileStream fs1 = fi.OpenRead())
+            using (FileStream fs1 = fileInfo1.OpenRead())
             {
-                using (FileStream fs2 = fi2.OpenRead())
+                using (FileStream fs2 = fileInfo2.OpenRead())
                 {
                     while (true)
                     {
@@ -220,13 +220,13 @@ namespace Quamezo.Utilities
                             // the first byte past the shorter file is the difference.
                             int shared = 0;
                             while (shared < Math.Min(intFile1count, intFile2count) && objFile1Block[shared] == objFile2Block[shared]) { shared++; }
-                            eof = fs1.Position - intFile1count + shared;
+                            difference = fs1.Position - intFile1count + shared;
                             break;
                         }
                         //now we are at the end of BOTH files
                         if (intFile1count == 0)
                         {
-                            eof = -1;
+                            difference = -1;
                             break;
                         }
 
@@ -246,7 +246,7 @@ namespace Quamezo.Utilities
                     }
                 }
             }
-            return eof;
+            return difference;
         }
         #endregion
     }
