@@ -231,7 +231,7 @@ namespace Quamezo.Utilities
                         }
 
                         //compare eight bytes at a time
-                        int numloops = (int)Math.Ceiling((double)intFile1count / 8d);
+                        int numloops = (int)Math.Ceiling(intFile1count / 8d);
                         for (int i = 0; i < numloops; i++)
                         {
                             if (BitConverter.ToInt64(objFile1Block, i * 8) != BitConverter.ToInt64(objFile2Block, i * 8))
