@@ -176,12 +176,10 @@ namespace Quamezo.Utilities
         /// </summary>
         private string GetManagementObjectProperty(ManagementObject mo, string propertyName)
         {
-            var propvalues = mo.Properties;
-
             string retvalue = "";
-            foreach (var propval in propvalues)
+            foreach (var property in mo.Properties)
             {
-                if (propval.Name == propertyName)
+                if (property.Name == propertyName)
                 {
                     retvalue = Convert.ToString(mo.GetPropertyValue(propertyName));
                 }
