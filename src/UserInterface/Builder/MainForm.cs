@@ -206,8 +206,8 @@ namespace BenchmarkBuilder.UserInterface.Builder
 
 			// Enable form to accept dropped files
 			this.AllowDrop = true;
-			this.DragEnter += new DragEventHandler(Form1_DragEnter);
-			this.DragDrop += new DragEventHandler(Form1_DragDrop);
+			this.DragEnter += new DragEventHandler(MainForm_DragEnter);
+			this.DragDrop += new DragEventHandler(MainForm_DragDrop);
 		}
 
 		/// <summary>
@@ -442,10 +442,10 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			}
 		}
 
-		private void Form1_DragEnter(object sender, DragEventArgs e)
+		private void MainForm_DragEnter(object sender, DragEventArgs e)
 		{
 			// Only file drops are accepted; any other data shows the no-drop cursor and never
-			// reaches Form1_DragDrop.
+			// reaches MainForm_DragDrop.
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				e.Effect = DragDropEffects.All;
@@ -456,7 +456,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			}
 		}
 
-		private void Form1_DragDrop(object sender, DragEventArgs e)
+		private void MainForm_DragDrop(object sender, DragEventArgs e)
 		{
 			// Only the first dropped file is opened; any other files in the drop are ignored.
 			string[] filenames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
