@@ -112,7 +112,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
         public void EnableToolButtons(bool enable) { throw new NotSupportedException(); }
 
         public void EnableMenusDuringRun(bool enable) { throw new NotSupportedException(); }
-        public void EnableEnableToolButtonsDuringRun(bool enable) { throw new NotSupportedException(); }
+        public void EnableToolButtonsDuringRun(bool enable) { throw new NotSupportedException(); }
         /// <summary>
         /// Only records the flag; nothing else in this view reads it.
         /// </summary>

@@ -64,7 +64,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
         void EnableFileMenus(bool enable);
         void EnableToolButtons(bool enable);
         void EnableMenusDuringRun(bool enable);
-        void EnableEnableToolButtonsDuringRun(bool enable);
+        void EnableToolButtonsDuringRun(bool enable);
         void EnableInterface(bool enable);
         void EnableRunPanelCancel(bool enable);
         void ShowRunPanelCancel(bool enable);

@@ -813,7 +813,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		/// <summary>
 		/// Only open and save are switched here; the handler button stays enabled during a run.
 		/// </summary>
-		public void EnableEnableToolButtonsDuringRun(bool enable)
+		public void EnableToolButtonsDuringRun(bool enable)
 		{
 			this._openProjectToolStripButton.Enabled = enable;
 			this._saveProjectToolStripButton.Enabled = enable;
@@ -849,7 +849,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			// Menus and tool buttons are done last, after the panel controls, so the whole
 			// interface is in one state once this returns.
 			this.EnableMenusDuringRun(enable);
-			this.EnableEnableToolButtonsDuringRun(enable);
+			this.EnableToolButtonsDuringRun(enable);
 		}
 
 		public void EnableRunPanelCancel(bool enable)
