@@ -103,8 +103,8 @@ namespace BenchmarkBuilder.UserInterface.Builder
         public void RefreshDataPanel() { throw new NotSupportedException(); }
         public void ClearRunPanel() { throw new NotSupportedException(); }
         public void ClearDataPanel() { throw new NotSupportedException(); }
-        public void EnableRunPanelControls(bool enable, bool enable2) { throw new NotSupportedException(); }
-        public void EnableDataPanelControls(bool enable, bool enable2) { throw new NotSupportedException(); }
+        public void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls) { throw new NotSupportedException(); }
+        public void EnableDataPanelControls(bool enableTableControls, bool enableFileControls) { throw new NotSupportedException(); }
         public void EnableRunParameterControls(bool enable) { throw new NotSupportedException(); }
 
         public void EnableRunControls(bool enable) { throw new NotSupportedException(); }

@@ -57,8 +57,8 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// Two separate flags let callers enable one group of controls while keeping another
         /// disabled.
         /// </summary>
-        void EnableRunPanelControls(bool enable, bool enable2);
-        void EnableDataPanelControls(bool enable, bool enable2);
+        void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls);
+        void EnableDataPanelControls(bool enableTableControls, bool enableFileControls);
         void EnableRunParameterControls(bool enable);
         void EnableRunControls(bool enable);
         void EnableFileMenus(bool enable);

@@ -756,28 +756,28 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		/// controls; the second covers the seed file, run parameter and run controls. This lets the
 		/// seed file be picked before its table columns can be.
 		/// </summary>
-		public void EnableRunPanelControls(bool enable, bool enable2)
+		public void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls)
 		{
-			this._runPanel.EnableSeedFilenameControls(enable2);
-			this._runPanel.EnableSeedTableControls(enable);
-			this._runPanel.EnableSeedTypeRadioButtons(enable);
-			this._runPanel.EnableSeedHeaderComboBoxes(enable);
-			this._runPanel.EnableSeedTargetAreaTypeRadioButtons(enable);
-			this._runPanel.EnableRunParameterControls(enable2);
-			this._runPanel.EnableRunControls(enable2);
+			this._runPanel.EnableSeedFilenameControls(enableFileAndRunControls);
+			this._runPanel.EnableSeedTableControls(enableSeedTableControls);
+			this._runPanel.EnableSeedTypeRadioButtons(enableSeedTableControls);
+			this._runPanel.EnableSeedHeaderComboBoxes(enableSeedTableControls);
+			this._runPanel.EnableSeedTargetAreaTypeRadioButtons(enableSeedTableControls);
+			this._runPanel.EnableRunParameterControls(enableFileAndRunControls);
+			this._runPanel.EnableRunControls(enableFileAndRunControls);
 		}
 
 		/// <summary>
 		/// Same split as EnableRunPanelControls; the neighbour header combo boxes are not touched
 		/// here, only in EnableInterface.
 		/// </summary>
-		public void EnableDataPanelControls(bool enable, bool enable2)
+		public void EnableDataPanelControls(bool enableTableControls, bool enableFileControls)
 		{
-			this._dataPanel.EnableNbrFilenameControls(enable2);
-			this._dataPanel.EnableNbrTableControls(enable);
-			this._dataPanel.EnablePATFilenameControls(enable2);
-			this._dataPanel.EnablePATTableControls(enable);
-			this._dataPanel.EnablePATHeaderComboBoxes(enable);
+			this._dataPanel.EnableNbrFilenameControls(enableFileControls);
+			this._dataPanel.EnableNbrTableControls(enableTableControls);
+			this._dataPanel.EnablePATFilenameControls(enableFileControls);
+			this._dataPanel.EnablePATTableControls(enableTableControls);
+			this._dataPanel.EnablePATHeaderComboBoxes(enableTableControls);
 		}
 
 		public void EnableFileMenus(bool enable)
