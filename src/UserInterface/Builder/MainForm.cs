@@ -56,7 +56,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		private ToolStripProgressBar _mainProgressBar = new ToolStripProgressBar();
 		private ToolStripStatusLabel _mainProgressBarStatusLabel = new ToolStripStatusLabel();
 
-		private ToolStripStatusLabel _mainStatusStripCPUStatusLabel = new ToolStripStatusLabel();
+		private ToolStripStatusLabel _mainStatusStripWorkersCountStatusLabel = new ToolStripStatusLabel();
 		private ToolStripStatusLabel _mainStatusStripWorkersImageStatusLabel = new ToolStripStatusLabel();
 
 		private ToolTip _toolTip = new ToolTip();
@@ -187,9 +187,9 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			// worker count labels, so long status text is not cut short.
 			_mainProgressBarStatusLabel.Spring = true;
 
-			// CPU label on status strip
-			_mainStatusStrip.Items.Add(_mainStatusStripCPUStatusLabel);
-			_mainStatusStripCPUStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
+			// Worker count label on status strip
+			_mainStatusStrip.Items.Add(_mainStatusStripWorkersCountStatusLabel);
+			_mainStatusStripWorkersCountStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
 
 			// Background workers label on status strip
 			_mainStatusStrip.Items.Add(_mainStatusStripWorkersImageStatusLabel);
@@ -299,11 +299,11 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		{
 			_mainStatusStrip.ShowItemToolTips = true;
 
-			// CPU label
-			_mainStatusStripCPUStatusLabel.Text = NumberOfBackgroundWorkers.ToString();
+			// Worker count label
+			_mainStatusStripWorkersCountStatusLabel.Text = NumberOfBackgroundWorkers.ToString();
 			string message = "[Background workers: " + NumberOfBackgroundWorkers + "]";
-			_mainStatusStripCPUStatusLabel.ToolTipText = message;
-			_mainStatusStripCPUStatusLabel.AutoToolTip = true;
+			_mainStatusStripWorkersCountStatusLabel.ToolTipText = message;
+			_mainStatusStripWorkersCountStatusLabel.AutoToolTip = true;
 
 			// Background workers label
 			_mainStatusStripWorkersImageStatusLabel.Image = _workersImage;
