@@ -72,7 +72,7 @@ namespace BenchmarkBuilder.Controls
         private CheckBox _runOutputHydrologyMetricsCheckBox = new CheckBox();
 
         // Run controls
-        private Label _ouputDirectoryLabel = new Label();
+        private Label _outputDirectoryLabel = new Label();
         private Button _outputDirectoryButton = new Button();
         private TextBox _outputDirectoryTextBox = new TextBox();
         // Run button
@@ -477,7 +477,7 @@ namespace BenchmarkBuilder.Controls
         /// </summary>
         private void AddRunControls()
         {
-            this.Controls.Add(_ouputDirectoryLabel);
+            this.Controls.Add(_outputDirectoryLabel);
             this.Controls.Add(_outputDirectoryButton);
             this.Controls.Add(_outputDirectoryTextBox);
             this.Controls.Add(_runButton);
@@ -806,19 +806,19 @@ namespace BenchmarkBuilder.Controls
         {
             int left = 20;
 
-            _ouputDirectoryLabel.Left = left;
-            _ouputDirectoryLabel.Text = "Output directory";
-            _ouputDirectoryLabel.Left = left;
+            _outputDirectoryLabel.Left = left;
+            _outputDirectoryLabel.Text = "Output directory";
+            _outputDirectoryLabel.Left = left;
             // The output row is placed under the run parameter panel, so InitializeRunPanel must
             // run before this method.
-            _ouputDirectoryLabel.Top = _runParameterPanel.Top + _runParameterPanel.Height + 20;
-            _ouputDirectoryLabel.AutoSize = true;
+            _outputDirectoryLabel.Top = _runParameterPanel.Top + _runParameterPanel.Height + 20;
+            _outputDirectoryLabel.AutoSize = true;
 
             _outputDirectoryButton.Image = _outputDirectoryImage;
             _outputDirectoryButton.Width = 25;
             _outputDirectoryButton.Height = 25;
             _outputDirectoryButton.Left = left;
-            _outputDirectoryButton.Top = _ouputDirectoryLabel.Top + _ouputDirectoryLabel.Height + 10;
+            _outputDirectoryButton.Top = _outputDirectoryLabel.Top + _outputDirectoryLabel.Height + 10;
 
             _outputDirectoryTextBox.Left = _outputDirectoryButton.Left + _outputDirectoryButton.Width + 5;
             _outputDirectoryTextBox.Top = _outputDirectoryButton.Top + 2;
