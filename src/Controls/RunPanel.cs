@@ -722,10 +722,10 @@ namespace BenchmarkBuilder.Controls
             _landAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(LandAreaTargetTypeRadioButton_CheckedChanged);
             _waterAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(WaterAreaTargetTypeRadioButton_CheckedChanged);
             _landWaterAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(LandWaterAreaTargetTypeRadioButton_CheckedChanged);
-            _runHandleIsolatedCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunDoIsolatedCatchmentsCheckBox_CheckStateChanged);
+            _runHandleIsolatedCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunHandleIsolatedCatchmentsCheckBox_CheckStateChanged);
             _runOutputUpstreamCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunOutputUpstreamCatchmentsCheckBox_CheckStateChanged);
             _runOutputDownstreamCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunOutputDownstreamCatchmentsCheckBox_CheckStateChanged);
-            _runOutputHydrologyMetricsCheckBox.CheckStateChanged += new EventHandler(RunHydrologyMetricsCheckBox_CheckStateChanged);
+            _runOutputHydrologyMetricsCheckBox.CheckStateChanged += new EventHandler(RunOutputHydrologyMetricsCheckBox_CheckStateChanged);
             
             _outputDirectoryTextBox.TextChanged += new EventHandler(OutputDirectoryTextBox_TextChanged);
 
@@ -1315,7 +1315,7 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Event handles change in benchmarking handle isolated catchment checkbox.
         /// </summary>
-        private void RunDoIsolatedCatchmentsCheckBox_CheckStateChanged(object sender, EventArgs e)
+        private void RunHandleIsolatedCatchmentsCheckBox_CheckStateChanged(object sender, EventArgs e)
         {
             OnValueChanged();
         }
@@ -1336,7 +1336,7 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Event handles change in hydrology metrics checkbox.
         /// </summary>
-        private void RunHydrologyMetricsCheckBox_CheckStateChanged(object sender, EventArgs e)
+        private void RunOutputHydrologyMetricsCheckBox_CheckStateChanged(object sender, EventArgs e)
         {
             OnValueChanged();
         }
