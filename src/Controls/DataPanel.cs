@@ -1469,13 +1469,13 @@ namespace BenchmarkBuilder.Controls
                 /// Selects the first item whose text equals the name, ignoring case. With no match,
                 /// the selection stays as it was.
                 /// </summary>
-                private void SetComboboxValue(ComboBox combobx, string tablenme)
+                private void SetComboboxValue(ComboBox comboBox, string value)
                 {
-                    for(int i = 0; i < combobx.Items.Count; i++)
+                    for(int i = 0; i < comboBox.Items.Count; i++)
                     {
-                        if(combobx.Items[i].ToString().ToLower() == tablenme.ToLower())
+                        if(comboBox.Items[i].ToString().ToLower() == value.ToLower())
                         {   
-                            combobx.SelectedIndex = i;
+                            comboBox.SelectedIndex = i;
                             
                             break;
                         }

@@ -1481,20 +1481,20 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Looks for a value in combobox list and if found sets combobox to that value.
         /// </summary>
-        /// <param name="combobx">The combobox to query.</param>
-        private void SetComboboxValue(ComboBox combobx, string tablenme)
+        /// <param name="comboBox">The combobox to query.</param>
+        private void SetComboboxValue(ComboBox comboBox, string value)
         {
             // Items are cast to string, so these combo boxes must hold only strings. The first
             // case-insensitive match wins.
-            for (int i = 0; i < combobx.Items.Count; i++)
+            for (int i = 0; i < comboBox.Items.Count; i++)
             {
-                string item = (string)combobx.Items[i];
+                string item = (string)comboBox.Items[i];
 
                 // ToLower uses the current culture, so the match can differ between cultures for
                 // some letters.
-                if (item.ToLower() == tablenme.ToLower())
+                if (item.ToLower() == value.ToLower())
                 {
-                    combobx.SelectedIndex = i;
+                    comboBox.SelectedIndex = i;
                     break;
                 }
             }
