@@ -532,8 +532,6 @@ namespace BenchmarkBuilder.Controls
                     // ShowPATTableCombobox).
                     _patTableComboBox.Visible = false;
 
-                    Assembly assembly = Assembly.GetExecutingAssembly();
-
                     // Main control locations
 
                     // Left Header
@@ -1489,7 +1487,7 @@ namespace BenchmarkBuilder.Controls
                 {
                     for (int i = 0; i < cb.Items.Count; i++ )
                     {
-                        if(cb.Items[i].ToString().ToString().Equals(value, StringComparison.CurrentCultureIgnoreCase))
+                        if(cb.Items[i].ToString().Equals(value, StringComparison.CurrentCultureIgnoreCase))
                         {
                             cb.SelectedIndex = i;
                         }

@@ -1471,7 +1471,6 @@ namespace BenchmarkBuilder.Controls
 
                 if (headers != null)
                 {
-                    int count = headers.Count;
                     return SeedTypes.Catchment;
                 }
             }
