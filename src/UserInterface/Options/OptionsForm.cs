@@ -76,8 +76,7 @@ namespace BenchmarkBuilder.UserInterface.Options
     {
       // Icon
       Assembly dataAssembly = Assembly.GetExecutingAssembly();
-      Icon icon = new System.Drawing.Icon(dataAssembly.GetManifestResourceStream("BenchmarkBuilder.Images.Options.ico"));
-      this.Icon = icon;
+      this.Icon = new System.Drawing.Icon(dataAssembly.GetManifestResourceStream("BenchmarkBuilder.Images.Options.ico"));
 
       this.MinimizeBox = false;
       this.MaximizeBox = false;
@@ -216,7 +215,7 @@ namespace BenchmarkBuilder.UserInterface.Options
       {
         // Setting a value outside the control's Minimum and Maximum throws
         // ArgumentOutOfRangeException; the default range is 0 to 100.
-        _backgroundWorkersNumericUpDown.Value = (int)value;
+        _backgroundWorkersNumericUpDown.Value = value;
       }
     }
 
