@@ -16,21 +16,21 @@ namespace BenchmarkBuilder.UserInterface.Options
     private SetupOptions _setup;
 
     #region Constructor
-    public OptionsPresenter(IOptionsView optViewObj, SetupOptions setup, bool isdisabled)
+    public OptionsPresenter(IOptionsView optViewObj, SetupOptions setup, bool isDisabled)
     {
       _optionsViewObj = optViewObj;
       _setup = setup;
-      InitializeView(isdisabled);
+      InitializeView(isDisabled);
     }
     #endregion
 
-    private void InitializeView(bool isdisabled)
+    private void InitializeView(bool isDisabled)
     {
       _optionsViewObj.NumberOfBackgroundWorkers = _setup.Performance.NumberOfBackgroundWorkers;
       _optionsViewObj.EnableLogging = _setup.Debug.EnableLogging;
       // The CPU count is queried last so the label placeholder is already shown while the count
       // runs.
-      _optionsViewObj.IsDisabled = isdisabled;
+      _optionsViewObj.IsDisabled = isDisabled;
 
       this.GetCPUCount();
     }
@@ -48,19 +48,19 @@ namespace BenchmarkBuilder.UserInterface.Options
 
     public void GetCPUCount()
     {
-      CPUInformation _cpuInfo = new CPUInformation();
+      CPUInformation cpuInfo = new CPUInformation();
       // The core count is read on a separate thread so the dialog opens without waiting; the view
       // call must marshal back to the UI thread.
       Thread t = new Thread(delegate()
       {
-        _cpuInfo.GetCPUCount();
+        cpuInfo.GetCPUCount();
         string labelText = "This system has ";
         // A count of 0 means it could not be found, shown as "?"; 1 gives "1 core.", 4 gives "4
         // cores.".
-        if (_cpuInfo.ProcessorCoreCount != 0)
+        if (cpuInfo.ProcessorCoreCount != 0)
         {
-          labelText += _cpuInfo.ProcessorCoreCount;
-          if (_cpuInfo.ProcessorCoreCount == 1)
+          labelText += cpuInfo.ProcessorCoreCount;
+          if (cpuInfo.ProcessorCoreCount == 1)
           {
             labelText += " core.";
           }
