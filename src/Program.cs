@@ -387,14 +387,14 @@ namespace BenchmarkBuilder
             }
 
             // Overlap method, ByArea or ByCount
-            string overlapTypeO = cmdArgs[++nextarg];
+            string overlapTypeArgument = cmdArgs[++nextarg];
             AreaType areaTypeSelected = AreaType.LandWaterAreaType;
-            string catchmentAtributeFile = null;
+            string catchmentAttributeFile = null;
             string fieldCatchnum = null;
             string fieldLandArea = null;
             string fieldWaterArea = null;
             OverlapType overlapType;
-            if (overlapTypeO.Equals("ByArea", StringComparison.OrdinalIgnoreCase))
+            if (overlapTypeArgument.Equals("ByArea", StringComparison.OrdinalIgnoreCase))
             {
                 overlapType = OverlapType.ByArea;
 
@@ -421,10 +421,10 @@ namespace BenchmarkBuilder
                     }
 
                     // Catchment Attribute Table selection
-                    catchmentAtributeFile = cmdArgs[++nextarg];
-                    if (!File.Exists(catchmentAtributeFile))
+                    catchmentAttributeFile = cmdArgs[++nextarg];
+                    if (!File.Exists(catchmentAttributeFile))
                     {
-                        Console.WriteLine(catchmentAtributeFile + " does not exist.");
+                        Console.WriteLine(catchmentAttributeFile + " does not exist.");
                         return;
                     }
 
@@ -439,13 +439,13 @@ namespace BenchmarkBuilder
                 }
 
             }
-            else if (overlapTypeO.Equals("ByCount", StringComparison.OrdinalIgnoreCase))
+            else if (overlapTypeArgument.Equals("ByCount", StringComparison.OrdinalIgnoreCase))
             {
                 overlapType = OverlapType.ByCount;
             }
             else
             {
-                Console.WriteLine("Unknown removal method! - " + overlapTypeO);
+                Console.WriteLine("Unknown removal method! - " + overlapTypeArgument);
                 return;
             }
 
@@ -467,9 +467,9 @@ namespace BenchmarkBuilder
 
             // Create CatchmentAttributeTable object if applicable
             CatchmentAttributeTable catchmentAttributesTable = null;
-            if (overlapTypeO.Equals("ByArea", StringComparison.OrdinalIgnoreCase))
+            if (overlapTypeArgument.Equals("ByArea", StringComparison.OrdinalIgnoreCase))
             {
-                catchmentAttributesTable = new CatchmentAttributeTable(catchmentAtributeFile, fieldLandArea, fieldWaterArea, fieldCatchnum);
+                catchmentAttributesTable = new CatchmentAttributeTable(catchmentAttributeFile, fieldLandArea, fieldWaterArea, fieldCatchnum);
             }
 
             // Number of workers
