@@ -18,7 +18,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// Set only by Initialize; stays null if Initialize is never called.
         /// </summary>
         private BuilderPresenter _buildPresenter;
-        private string _progresStatusText;
+        private string _progressStatusText;
 
         #endregion // Private Fields
 
@@ -90,13 +90,13 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// The text is stored before printing so GetProgressStatus returns the last status shown,
         /// or null if none has been shown yet.
         /// </summary>
-        public void ShowProgressStatus(string text) { _progresStatusText = text; Console.WriteLine(text); }
+        public void ShowProgressStatus(string text) { _progressStatusText = text; Console.WriteLine(text); }
         /// <summary>
         /// The leading newline ends the current line of '#' marks so the saving message starts on
         /// its own line.
         /// </summary>
         public void ShowSavingOutputStatus(string text) { ShowProgressStatus("\n" + text); }
-        public string GetProgressStatus() { return _progresStatusText; }
+        public string GetProgressStatus() { return _progressStatusText; }
 
         public void RefreshView() { throw new NotSupportedException(); }
         public void RefreshRunPanel() { throw new NotSupportedException(); }
