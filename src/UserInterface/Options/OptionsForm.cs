@@ -137,7 +137,7 @@ namespace BenchmarkBuilder.UserInterface.Options
       _backgroundWorkersNumericUpDown.Height = 70;
       _backgroundWorkersNumericUpDown.ValueChanged += new EventHandler(BackgroundWorkersNumericUpDown_ValueChanged);
 
-      _coreCountLabel.Left = 10;
+      _coreCountLabel.Left = workerControlsLeftValue;
       _coreCountLabel.Top = _backgroundWorkersNumericUpDown.Top + _backgroundWorkersNumericUpDown.Height + 20;
       _coreCountLabel.Text = "This system has ? cores.";
       _coreCountLabel.AutoSize = true;
