@@ -72,7 +72,7 @@ namespace BenchmarkBuilder.Controls
         private CheckBox _runOutputHydrologyMetricsCheckBox = new CheckBox();
 
         // Run controls
-        private Label _ouputDirectoryLabel = new Label();
+        private Label _outputDirectoryLabel = new Label();
         private Button _outputDirectoryButton = new Button();
         private TextBox _outputDirectoryTextBox = new TextBox();
         // Run button
@@ -477,7 +477,7 @@ namespace BenchmarkBuilder.Controls
         /// </summary>
         private void AddRunControls()
         {
-            this.Controls.Add(_ouputDirectoryLabel);
+            this.Controls.Add(_outputDirectoryLabel);
             this.Controls.Add(_outputDirectoryButton);
             this.Controls.Add(_outputDirectoryTextBox);
             this.Controls.Add(_runButton);
@@ -722,10 +722,10 @@ namespace BenchmarkBuilder.Controls
             _landAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(LandAreaTargetTypeRadioButton_CheckedChanged);
             _waterAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(WaterAreaTargetTypeRadioButton_CheckedChanged);
             _landWaterAreaTargetTypeRadioButton.CheckedChanged += new EventHandler(LandWaterAreaTargetTypeRadioButton_CheckedChanged);
-            _runHandleIsolatedCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunDoIsolatedCatchmentsCheckBox_CheckStateChanged);
+            _runHandleIsolatedCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunHandleIsolatedCatchmentsCheckBox_CheckStateChanged);
             _runOutputUpstreamCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunOutputUpstreamCatchmentsCheckBox_CheckStateChanged);
             _runOutputDownstreamCatchmentsCheckBox.CheckStateChanged += new EventHandler(RunOutputDownstreamCatchmentsCheckBox_CheckStateChanged);
-            _runOutputHydrologyMetricsCheckBox.CheckStateChanged += new EventHandler(RunHydrologyMetricsCheckBox_CheckStateChanged);
+            _runOutputHydrologyMetricsCheckBox.CheckStateChanged += new EventHandler(RunOutputHydrologyMetricsCheckBox_CheckStateChanged);
             
             _outputDirectoryTextBox.TextChanged += new EventHandler(OutputDirectoryTextBox_TextChanged);
 
@@ -806,19 +806,19 @@ namespace BenchmarkBuilder.Controls
         {
             int left = 20;
 
-            _ouputDirectoryLabel.Left = left;
-            _ouputDirectoryLabel.Text = "Output directory";
-            _ouputDirectoryLabel.Left = left;
+            _outputDirectoryLabel.Left = left;
+            _outputDirectoryLabel.Text = "Output directory";
+            _outputDirectoryLabel.Left = left;
             // The output row is placed under the run parameter panel, so InitializeRunPanel must
             // run before this method.
-            _ouputDirectoryLabel.Top = _runParameterPanel.Top + _runParameterPanel.Height + 20;
-            _ouputDirectoryLabel.AutoSize = true;
+            _outputDirectoryLabel.Top = _runParameterPanel.Top + _runParameterPanel.Height + 20;
+            _outputDirectoryLabel.AutoSize = true;
 
             _outputDirectoryButton.Image = _outputDirectoryImage;
             _outputDirectoryButton.Width = 25;
             _outputDirectoryButton.Height = 25;
             _outputDirectoryButton.Left = left;
-            _outputDirectoryButton.Top = _ouputDirectoryLabel.Top + _ouputDirectoryLabel.Height + 10;
+            _outputDirectoryButton.Top = _outputDirectoryLabel.Top + _outputDirectoryLabel.Height + 10;
 
             _outputDirectoryTextBox.Left = _outputDirectoryButton.Left + _outputDirectoryButton.Width + 5;
             _outputDirectoryTextBox.Top = _outputDirectoryButton.Top + 2;
@@ -1315,7 +1315,7 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Event handles change in benchmarking handle isolated catchment checkbox.
         /// </summary>
-        private void RunDoIsolatedCatchmentsCheckBox_CheckStateChanged(object sender, EventArgs e)
+        private void RunHandleIsolatedCatchmentsCheckBox_CheckStateChanged(object sender, EventArgs e)
         {
             OnValueChanged();
         }
@@ -1336,7 +1336,7 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Event handles change in hydrology metrics checkbox.
         /// </summary>
-        private void RunHydrologyMetricsCheckBox_CheckStateChanged(object sender, EventArgs e)
+        private void RunOutputHydrologyMetricsCheckBox_CheckStateChanged(object sender, EventArgs e)
         {
             OnValueChanged();
         }
@@ -1471,7 +1471,6 @@ namespace BenchmarkBuilder.Controls
 
                 if (headers != null)
                 {
-                    int count = headers.Count;
                     return SeedTypes.Catchment;
                 }
             }
@@ -1481,20 +1480,20 @@ namespace BenchmarkBuilder.Controls
         /// <summary>
         /// Looks for a value in combobox list and if found sets combobox to that value.
         /// </summary>
-        /// <param name="combobx">The combobox to query.</param>
-        private void SetComboboxValue(ComboBox combobx, string tablenme)
+        /// <param name="comboBox">The combobox to query.</param>
+        private void SetComboboxValue(ComboBox comboBox, string value)
         {
             // Items are cast to string, so these combo boxes must hold only strings. The first
             // case-insensitive match wins.
-            for (int i = 0; i < combobx.Items.Count; i++)
+            for (int i = 0; i < comboBox.Items.Count; i++)
             {
-                string item = (string)combobx.Items[i];
+                string item = (string)comboBox.Items[i];
 
                 // ToLower uses the current culture, so the match can differ between cultures for
                 // some letters.
-                if (item.ToLower() == tablenme.ToLower())
+                if (item.ToLower() == value.ToLower())
                 {
-                    combobx.SelectedIndex = i;
+                    comboBox.SelectedIndex = i;
                     break;
                 }
             }

@@ -18,7 +18,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// Set only by Initialize; stays null if Initialize is never called.
         /// </summary>
         private BuilderPresenter _buildPresenter;
-        private string _progresStatusText;
+        private string _progressStatusText;
 
         #endregion // Private Fields
 
@@ -90,21 +90,21 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// The text is stored before printing so GetProgressStatus returns the last status shown,
         /// or null if none has been shown yet.
         /// </summary>
-        public void ShowProgressStatus(string text) { _progresStatusText = text; Console.WriteLine(text); }
+        public void ShowProgressStatus(string text) { _progressStatusText = text; Console.WriteLine(text); }
         /// <summary>
         /// The leading newline ends the current line of '#' marks so the saving message starts on
         /// its own line.
         /// </summary>
         public void ShowSavingOutputStatus(string text) { ShowProgressStatus("\n" + text); }
-        public string GetProgressStatus() { return _progresStatusText; }
+        public string GetProgressStatus() { return _progressStatusText; }
 
         public void RefreshView() { throw new NotSupportedException(); }
         public void RefreshRunPanel() { throw new NotSupportedException(); }
         public void RefreshDataPanel() { throw new NotSupportedException(); }
         public void ClearRunPanel() { throw new NotSupportedException(); }
         public void ClearDataPanel() { throw new NotSupportedException(); }
-        public void EnableRunPanelControls(bool enable, bool enable2) { throw new NotSupportedException(); }
-        public void EnableDataPanelControls(bool enable, bool enable2) { throw new NotSupportedException(); }
+        public void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls) { throw new NotSupportedException(); }
+        public void EnableDataPanelControls(bool enableTableControls, bool enableFileControls) { throw new NotSupportedException(); }
         public void EnableRunParameterControls(bool enable) { throw new NotSupportedException(); }
 
         public void EnableRunControls(bool enable) { throw new NotSupportedException(); }
@@ -112,7 +112,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
         public void EnableToolButtons(bool enable) { throw new NotSupportedException(); }
 
         public void EnableMenusDuringRun(bool enable) { throw new NotSupportedException(); }
-        public void EnableEnableToolButtonsDuringRun(bool enable) { throw new NotSupportedException(); }
+        public void EnableToolButtonsDuringRun(bool enable) { throw new NotSupportedException(); }
         /// <summary>
         /// Only records the flag; nothing else in this view reads it.
         /// </summary>

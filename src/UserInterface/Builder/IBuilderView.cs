@@ -57,14 +57,14 @@ namespace BenchmarkBuilder.UserInterface.Builder
         /// Two separate flags let callers enable one group of controls while keeping another
         /// disabled.
         /// </summary>
-        void EnableRunPanelControls(bool enable, bool enable2);
-        void EnableDataPanelControls(bool enable, bool enable2);
+        void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls);
+        void EnableDataPanelControls(bool enableTableControls, bool enableFileControls);
         void EnableRunParameterControls(bool enable);
         void EnableRunControls(bool enable);
         void EnableFileMenus(bool enable);
         void EnableToolButtons(bool enable);
         void EnableMenusDuringRun(bool enable);
-        void EnableEnableToolButtonsDuringRun(bool enable);
+        void EnableToolButtonsDuringRun(bool enable);
         void EnableInterface(bool enable);
         void EnableRunPanelCancel(bool enable);
         void ShowRunPanelCancel(bool enable);

@@ -56,7 +56,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		private ToolStripProgressBar _mainProgressBar = new ToolStripProgressBar();
 		private ToolStripStatusLabel _mainProgressBarStatusLabel = new ToolStripStatusLabel();
 
-		private ToolStripStatusLabel _mainStatusStripCPUStatusLabel = new ToolStripStatusLabel();
+		private ToolStripStatusLabel _mainStatusStripWorkersCountStatusLabel = new ToolStripStatusLabel();
 		private ToolStripStatusLabel _mainStatusStripWorkersImageStatusLabel = new ToolStripStatusLabel();
 
 		private ToolTip _toolTip = new ToolTip();
@@ -187,9 +187,9 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			// worker count labels, so long status text is not cut short.
 			_mainProgressBarStatusLabel.Spring = true;
 
-			// CPU label on status strip
-			_mainStatusStrip.Items.Add(_mainStatusStripCPUStatusLabel);
-			_mainStatusStripCPUStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
+			// Worker count label on status strip
+			_mainStatusStrip.Items.Add(_mainStatusStripWorkersCountStatusLabel);
+			_mainStatusStripWorkersCountStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
 
 			// Background workers label on status strip
 			_mainStatusStrip.Items.Add(_mainStatusStripWorkersImageStatusLabel);
@@ -206,8 +206,8 @@ namespace BenchmarkBuilder.UserInterface.Builder
 
 			// Enable form to accept dropped files
 			this.AllowDrop = true;
-			this.DragEnter += new DragEventHandler(Form1_DragEnter);
-			this.DragDrop += new DragEventHandler(Form1_DragDrop);
+			this.DragEnter += new DragEventHandler(MainForm_DragEnter);
+			this.DragDrop += new DragEventHandler(MainForm_DragDrop);
 		}
 
 		/// <summary>
@@ -299,11 +299,11 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		{
 			_mainStatusStrip.ShowItemToolTips = true;
 
-			// CPU label
-			_mainStatusStripCPUStatusLabel.Text = NumberOfBackgroundWorkers.ToString();
+			// Worker count label
+			_mainStatusStripWorkersCountStatusLabel.Text = NumberOfBackgroundWorkers.ToString();
 			string message = "[Background workers: " + NumberOfBackgroundWorkers + "]";
-			_mainStatusStripCPUStatusLabel.ToolTipText = message;
-			_mainStatusStripCPUStatusLabel.AutoToolTip = true;
+			_mainStatusStripWorkersCountStatusLabel.ToolTipText = message;
+			_mainStatusStripWorkersCountStatusLabel.AutoToolTip = true;
 
 			// Background workers label
 			_mainStatusStripWorkersImageStatusLabel.Image = _workersImage;
@@ -442,10 +442,10 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			}
 		}
 
-		private void Form1_DragEnter(object sender, DragEventArgs e)
+		private void MainForm_DragEnter(object sender, DragEventArgs e)
 		{
 			// Only file drops are accepted; any other data shows the no-drop cursor and never
-			// reaches Form1_DragDrop.
+			// reaches MainForm_DragDrop.
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				e.Effect = DragDropEffects.All;
@@ -456,7 +456,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			}
 		}
 
-		private void Form1_DragDrop(object sender, DragEventArgs e)
+		private void MainForm_DragDrop(object sender, DragEventArgs e)
 		{
 			// Only the first dropped file is opened; any other files in the drop are ignored.
 			string[] filenames = (string[])e.Data.GetData(DataFormats.FileDrop, false);
@@ -756,28 +756,28 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		/// controls; the second covers the seed file, run parameter and run controls. This lets the
 		/// seed file be picked before its table columns can be.
 		/// </summary>
-		public void EnableRunPanelControls(bool enable, bool enable2)
+		public void EnableRunPanelControls(bool enableSeedTableControls, bool enableFileAndRunControls)
 		{
-			this._runPanel.EnableSeedFilenameControls(enable2);
-			this._runPanel.EnableSeedTableControls(enable);
-			this._runPanel.EnableSeedTypeRadioButtons(enable);
-			this._runPanel.EnableSeedHeaderComboBoxes(enable);
-			this._runPanel.EnableSeedTargetAreaTypeRadioButtons(enable);
-			this._runPanel.EnableRunParameterControls(enable2);
-			this._runPanel.EnableRunControls(enable2);
+			this._runPanel.EnableSeedFilenameControls(enableFileAndRunControls);
+			this._runPanel.EnableSeedTableControls(enableSeedTableControls);
+			this._runPanel.EnableSeedTypeRadioButtons(enableSeedTableControls);
+			this._runPanel.EnableSeedHeaderComboBoxes(enableSeedTableControls);
+			this._runPanel.EnableSeedTargetAreaTypeRadioButtons(enableSeedTableControls);
+			this._runPanel.EnableRunParameterControls(enableFileAndRunControls);
+			this._runPanel.EnableRunControls(enableFileAndRunControls);
 		}
 
 		/// <summary>
 		/// Same split as EnableRunPanelControls; the neighbour header combo boxes are not touched
 		/// here, only in EnableInterface.
 		/// </summary>
-		public void EnableDataPanelControls(bool enable, bool enable2)
+		public void EnableDataPanelControls(bool enableTableControls, bool enableFileControls)
 		{
-			this._dataPanel.EnableNbrFilenameControls(enable2);
-			this._dataPanel.EnableNbrTableControls(enable);
-			this._dataPanel.EnablePATFilenameControls(enable2);
-			this._dataPanel.EnablePATTableControls(enable);
-			this._dataPanel.EnablePATHeaderComboBoxes(enable);
+			this._dataPanel.EnableNbrFilenameControls(enableFileControls);
+			this._dataPanel.EnableNbrTableControls(enableTableControls);
+			this._dataPanel.EnablePATFilenameControls(enableFileControls);
+			this._dataPanel.EnablePATTableControls(enableTableControls);
+			this._dataPanel.EnablePATHeaderComboBoxes(enableTableControls);
 		}
 
 		public void EnableFileMenus(bool enable)
@@ -813,7 +813,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 		/// <summary>
 		/// Only open and save are switched here; the handler button stays enabled during a run.
 		/// </summary>
-		public void EnableEnableToolButtonsDuringRun(bool enable)
+		public void EnableToolButtonsDuringRun(bool enable)
 		{
 			this._openProjectToolStripButton.Enabled = enable;
 			this._saveProjectToolStripButton.Enabled = enable;
@@ -849,7 +849,7 @@ namespace BenchmarkBuilder.UserInterface.Builder
 			// Menus and tool buttons are done last, after the panel controls, so the whole
 			// interface is in one state once this returns.
 			this.EnableMenusDuringRun(enable);
-			this.EnableEnableToolButtonsDuringRun(enable);
+			this.EnableToolButtonsDuringRun(enable);
 		}
 
 		public void EnableRunPanelCancel(bool enable)
