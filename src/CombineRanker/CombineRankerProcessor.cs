@@ -282,8 +282,8 @@ namespace BenchmarkBuilder.CombineRanker
             CombineRankerArg arg = (CombineRankerArg)e.Argument;
             List<int> duplicateIndexes = new List<int>();
 
-            for (RankerLine primaryRankerLine = GetNextCurrentRankerLine(); 
-                primaryRankerLine != null; primaryRankerLine = GetNextCurrentRankerLine())
+            for (RankerLine secondaryRankerLine = GetNextCurrentRankerLine(); 
+                secondaryRankerLine != null; secondaryRankerLine = GetNextCurrentRankerLine())
             {
                 bool dupFound = false;
                 for (int i = 0; i < _primaryRankerFile.Lines.Count; i++)
@@ -293,32 +293,32 @@ namespace BenchmarkBuilder.CombineRanker
                     int k = 0;
                     int currentCatchCount = 0;
 
-                    double primaryBenchmarkArea = 0;
+                    double overlapArea = 0;
                     // This is a merge-style walk over two catchment lists sorted by Catchnum: k
                     // carries on from where the previous j left it, and a match moves both past
-                    // the matched catchment. Example: primary {1,3,5} against {3,5,7} gives 2
+                    // the matched catchment. Example: secondary {1,3,5} against {3,5,7} gives 2
                     // matches.
                     for (int j = 0; j < rankerLine.SortedCatchments.Count; j++)
                     {
-                        for (; k < primaryRankerLine.SortedCatchments.Count; k++)
+                        for (; k < secondaryRankerLine.SortedCatchments.Count; k++)
                         {
-                            if (primaryRankerLine.SortedCatchments[k].Catchnum ==
+                            if (secondaryRankerLine.SortedCatchments[k].Catchnum ==
                                 rankerLine.SortedCatchments[j].Catchnum)
                             {
                                 // Matched area is summed from the secondary line's catchments,
                                 // which carry the same Catchnum as the matching primary ones.
                                 if (_areaType == AreaType.LandWaterAreaType)
                                 {
-                                    primaryBenchmarkArea += primaryRankerLine.SortedCatchments[k].AreaLand +
-                                        primaryRankerLine.SortedCatchments[k].AreaWater;
+                                    overlapArea += secondaryRankerLine.SortedCatchments[k].AreaLand +
+                                        secondaryRankerLine.SortedCatchments[k].AreaWater;
                                 }
                                 else if (_areaType == AreaType.LandAreaType)
                                 {
-                                    primaryBenchmarkArea += primaryRankerLine.SortedCatchments[k].AreaLand;
+                                    overlapArea += secondaryRankerLine.SortedCatchments[k].AreaLand;
                                 }
                                 else if (_areaType == AreaType.WaterAreaType)
                                 {
-                                    primaryBenchmarkArea += primaryRankerLine.SortedCatchments[k].AreaWater;
+                                    overlapArea += secondaryRankerLine.SortedCatchments[k].AreaWater;
                                 }
 
                                 currentCatchCount++;
@@ -326,7 +326,7 @@ namespace BenchmarkBuilder.CombineRanker
                                 k++;
                                 break;
                             }
-                            else if (primaryRankerLine.SortedCatchments[k].Catchnum >
+                            else if (secondaryRankerLine.SortedCatchments[k].Catchnum >
                                 rankerLine.SortedCatchments[j].Catchnum)
                             {
                                 break;
@@ -344,16 +344,16 @@ namespace BenchmarkBuilder.CombineRanker
 
                         if (_overlapType == OverlapType.ByArea)
                         {
-                            double benchmarkArea1 = GetTotalRankerBenchmarkArea(primaryRankerLine, _areaType);
+                            double benchmarkArea1 = GetTotalRankerBenchmarkArea(secondaryRankerLine, _areaType);
                             double benchmarkArea2 = GetTotalRankerBenchmarkArea(rankerLine, _areaType);
 
-                            percentOverlap1 = primaryBenchmarkArea / benchmarkArea1 * 100;
-                            percentOverlap2 = primaryBenchmarkArea / benchmarkArea2 * 100;
+                            percentOverlap1 = overlapArea / benchmarkArea1 * 100;
+                            percentOverlap2 = overlapArea / benchmarkArea2 * 100;
                         }
                         else
                         {
                             percentOverlap1 = (double)currentCatchCount
-                                / (double)primaryRankerLine.SortedCatchments.Count * 100;
+                                / (double)secondaryRankerLine.SortedCatchments.Count * 100;
                             percentOverlap2 = (double)currentCatchCount
                                 / (double)rankerLine.SortedCatchments.Count * 100;
                         }
@@ -365,7 +365,7 @@ namespace BenchmarkBuilder.CombineRanker
                         {
                             // This records the line's position in the secondary file, set by
                             // GetNextCurrentRankerLine, not a catchment number.
-                            AddDuplicateCatchIndex(primaryRankerLine.Index);
+                            AddDuplicateCatchIndex(secondaryRankerLine.Index);
                             break;
                         }
                     }
