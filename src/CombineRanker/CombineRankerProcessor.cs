@@ -54,7 +54,7 @@ namespace BenchmarkBuilder.CombineRanker
         private RankerFile _currentRankerFile;
         private int _currentRankerLineIndex;
 
-        private List<int> _currentCatchmentDups;
+        private List<int> _currentDuplicateLineIndexes;
 
         /// <summary>
         /// Returns straight after starting the worker thread, so Finished, Cancelled or Error
@@ -195,7 +195,7 @@ namespace BenchmarkBuilder.CombineRanker
                 _currentRankerFile = _secondaryRankerFiles[i];
                 _currentRankerLineIndex = 0;
 
-                _currentCatchmentDups = new List<int>();
+                _currentDuplicateLineIndexes = new List<int>();
 
                 DoCombineBackgroundWorkers();
 
@@ -209,10 +209,10 @@ namespace BenchmarkBuilder.CombineRanker
                 // Duplicate indexes come back in whatever order the workers found them. Sorting
                 // them and removing from the end keeps the lower indexes valid while lines are
                 // removed.
-                _currentCatchmentDups.Sort();
-                for (int j = _currentCatchmentDups.Count - 1; j >= 0; j--)
+                _currentDuplicateLineIndexes.Sort();
+                for (int j = _currentDuplicateLineIndexes.Count - 1; j >= 0; j--)
                 {
-                    _currentRankerFile.Lines.RemoveAt(_currentCatchmentDups[j]);
+                    _currentRankerFile.Lines.RemoveAt(_currentDuplicateLineIndexes[j]);
                 }
                 // The merge into the primary file happens only after all workers are done, so the
                 // workers read the primary list while nothing adds to it.
@@ -365,7 +365,7 @@ namespace BenchmarkBuilder.CombineRanker
                         {
                             // This records the line's position in the secondary file, set by
                             // GetNextCurrentRankerLine, not a catchment number.
-                            AddDuplicateCatchIndex(secondaryRankerLine.Index);
+                            AddDuplicateLineIndex(secondaryRankerLine.Index);
                             break;
                         }
                     }
@@ -378,11 +378,11 @@ namespace BenchmarkBuilder.CombineRanker
             }
         }
 
-        private void AddDuplicateCatchIndex(int catchnum)
+        private void AddDuplicateLineIndex(int lineIndex)
         {
             lock (_lock)
             {
-                _currentCatchmentDups.Add(catchnum);
+                _currentDuplicateLineIndexes.Add(lineIndex);
             }
         }
 
