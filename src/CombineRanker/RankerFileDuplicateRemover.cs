@@ -133,7 +133,7 @@ namespace BenchmarkBuilder.CombineRanker
                             int l = 0;
                             int currentCatchCount = 0;
 
-                            double sourceBenchmarkArea = 0;
+                            double overlapArea = 0;
                             // Merge-style walk over both sorted catchment lists, as in step two.
                             for (int k = 0; k < sourceRankerLine.SortedCatchments.Count; k++)
                             {
@@ -144,16 +144,16 @@ namespace BenchmarkBuilder.CombineRanker
                                     {
                                         if (arg.AreaType == AreaType.LandWaterAreaType)
                                         {
-                                            sourceBenchmarkArea += rankerLine.SortedCatchments[l].AreaLand +
+                                            overlapArea += rankerLine.SortedCatchments[l].AreaLand +
                                                 rankerLine.SortedCatchments[l].AreaWater;
                                         }
                                         if (arg.AreaType == AreaType.LandAreaType)
                                         {
-                                            sourceBenchmarkArea += rankerLine.SortedCatchments[l].AreaLand;
+                                            overlapArea += rankerLine.SortedCatchments[l].AreaLand;
                                         }
                                         else if (arg.AreaType == AreaType.WaterAreaType)
                                         {
-                                            sourceBenchmarkArea += rankerLine.SortedCatchments[l].AreaWater;
+                                            overlapArea += rankerLine.SortedCatchments[l].AreaWater;
                                         }
 
                                         currentCatchCount++;
@@ -180,8 +180,8 @@ namespace BenchmarkBuilder.CombineRanker
                                     double benchmarkArea1 = GetTotalRankerBenchmarkArea(rankerLine, arg.AreaType);
                                     double benchmarkArea2 = GetTotalRankerBenchmarkArea(sourceRankerLine, arg.AreaType);
 
-                                    percentOverlap1 = sourceBenchmarkArea / benchmarkArea1 * 100;
-                                    percentOverlap2 = sourceBenchmarkArea / benchmarkArea2 * 100;
+                                    percentOverlap1 = overlapArea / benchmarkArea1 * 100;
+                                    percentOverlap2 = overlapArea / benchmarkArea2 * 100;
                                 }
                                 else
                                 {
@@ -211,10 +211,10 @@ namespace BenchmarkBuilder.CombineRanker
                     if (duplicateIndexes.Count > 0)
                     {
                         duplicateIndexes.Sort();
-                        String tempStr = null;
+                        String duplicateNames = null;
                         foreach (int duplicateIndex in duplicateIndexes)
                         {
-                            tempStr += rankerFile.Lines[duplicateIndex].Name.ToString() + ",";
+                            duplicateNames += rankerFile.Lines[duplicateIndex].Name.ToString() + ",";
                         }
 
                         // Removing from the end keeps the remaining sorted indexes valid. After
