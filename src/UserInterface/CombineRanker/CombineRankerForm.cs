@@ -37,22 +37,22 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
         private GroupBox byAreaGroupBox;
         private ComboBox areaWaterComboBox;
         private RadioButton byAreaRadioButton;
-        private Label label5;
+        private Label areaWaterLabel;
         private GroupBox areaTypeGroupBox;
         private RadioButton waterRadioButton;
         private RadioButton landRadioButton;
         private RadioButton landWaterRadioButton;
         private ComboBox areaLandComboBox;
-        private Label label4;
+        private Label areaLandLabel;
         private ComboBox catchnumComboBox;
         private Button openCATButton;
-        private Label label3;
+        private Label catchmentAttributeTableLabel;
         private TextBox catchmentAttributeTableTextBox;
-        private Label label2;
+        private Label catchnumLabel;
         private RadioButton byCountRadioButton;
-        private StatusStrip statusStrip1;
-        private ToolStripStatusLabel spacerToolStripStatusLabel2;
-        private ToolStripStatusLabel toolStripStatusLabel1;
+        private StatusStrip statusStrip;
+        private ToolStripStatusLabel spacerToolStripStatusLabel;
+        private ToolStripStatusLabel statusToolStripStatusLabel;
         private ToolStripProgressBar toolStripProgressBar;
         private ToolStripProgressBar secondToolStripProgressBar;
         private Button outputFileButton;
@@ -77,7 +77,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
 
         private void Initialize()
         {
-            this.toolStripStatusLabel1.Text = string.Empty;
+            this.statusToolStripStatusLabel.Text = string.Empty;
             this.openRankerFileToolStripButton.Click += new EventHandler (this.OpenRankerFileToolStripButton_Click);
             this.deleteToolStripButton.Click += new EventHandler (this.DeleteToolStripButton_Click);
             this.catchmentAttributeTableTextBox.TextChanged += new EventHandler (this.CatchmentAttributeTableTextBox_TextChanged);
@@ -96,7 +96,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.byCountRadioButton.Checked = false;
             this.byCountRadioButton.Checked = true;
             this.toolStripProgressBar.Maximum = 2;
-            this.toolStripStatusLabel1.Text = string.Empty;
+            this.statusToolStripStatusLabel.Text = string.Empty;
             return;
         }
 
@@ -471,7 +471,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             }
             else
             {
-                this.toolStripStatusLabel1.Text = e.Status;
+                this.statusToolStripStatusLabel.Text = e.Status;
             }
             return;
         }
@@ -487,7 +487,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             }
             else
             {
-                this.toolStripStatusLabel1.Text = "Error.";
+                this.statusToolStripStatusLabel.Text = "Error.";
                 this.combineButton.Text = "Combine";
                 this.combineButton.Enabled = true;
                 this.EnableInterface (true);
@@ -505,7 +505,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             }
             else
             {
-                this.toolStripStatusLabel1.Text = "Cancelled.";
+                this.statusToolStripStatusLabel.Text = "Cancelled.";
                 this.combineButton.Text = "Combine";
                 this.combineButton.Enabled = true;
                 this.EnableInterface (true);
@@ -528,7 +528,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
                 // 01:02:05, and 26 hours as 26:00:00.
                 var ts = this._combineRankerFilesProcessor.EndTime.Subtract (this._combineRankerFilesProcessor.StartTime);
                 string time = ((int)ts.TotalHours).ToString ("00") + ":" + ts.Minutes.ToString ("00") + ":" + ts.Seconds.ToString ("00");
-                this.toolStripStatusLabel1.Text = "Finished | " + time;
+                this.statusToolStripStatusLabel.Text = "Finished | " + time;
                 this.combineButton.Text = "Combine";
                 this.combineButton.Enabled = true;
                 this.EnableInterface (true);
@@ -685,25 +685,25 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.byAreaGroupBox = new System.Windows.Forms.GroupBox();
             this.areaWaterComboBox = new System.Windows.Forms.ComboBox();
             this.byAreaRadioButton = new System.Windows.Forms.RadioButton();
-            this.label5 = new System.Windows.Forms.Label();
+            this.areaWaterLabel = new System.Windows.Forms.Label();
             this.areaTypeGroupBox = new System.Windows.Forms.GroupBox();
             this.waterRadioButton = new System.Windows.Forms.RadioButton();
             this.landRadioButton = new System.Windows.Forms.RadioButton();
             this.landWaterRadioButton = new System.Windows.Forms.RadioButton();
             this.areaLandComboBox = new System.Windows.Forms.ComboBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.areaLandLabel = new System.Windows.Forms.Label();
             this.catchnumComboBox = new System.Windows.Forms.ComboBox();
             this.openCATButton = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.catchmentAttributeTableLabel = new System.Windows.Forms.Label();
             this.catchmentAttributeTableTextBox = new System.Windows.Forms.TextBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.catchnumLabel = new System.Windows.Forms.Label();
             this.byCountRadioButton = new System.Windows.Forms.RadioButton();
             this.overlapLabel = new System.Windows.Forms.Label();
             this.overlapTextBox = new System.Windows.Forms.TextBox();
             this.outputFileLabel = new System.Windows.Forms.Label();
-            this.statusStrip1 = new System.Windows.Forms.StatusStrip();
-            this.spacerToolStripStatusLabel2 = new System.Windows.Forms.ToolStripStatusLabel();
-            this.toolStripStatusLabel1 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.statusStrip = new System.Windows.Forms.StatusStrip();
+            this.spacerToolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
+            this.statusToolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.toolStripProgressBar = new System.Windows.Forms.ToolStripProgressBar();
             this.secondToolStripProgressBar = new System.Windows.Forms.ToolStripProgressBar();
             this.outputFileButton = new System.Windows.Forms.Button();
@@ -715,7 +715,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.methodGroupBox.SuspendLayout();
             this.byAreaGroupBox.SuspendLayout();
             this.areaTypeGroupBox.SuspendLayout();
-            this.statusStrip1.SuspendLayout();
+            this.statusStrip.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.rankerFileDataGridView)).BeginInit();
             this.SuspendLayout();
             //
@@ -823,15 +823,15 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             | System.Windows.Forms.AnchorStyles.Right)));
             this.byAreaGroupBox.Controls.Add(this.areaWaterComboBox);
             this.byAreaGroupBox.Controls.Add(this.byAreaRadioButton);
-            this.byAreaGroupBox.Controls.Add(this.label5);
+            this.byAreaGroupBox.Controls.Add(this.areaWaterLabel);
             this.byAreaGroupBox.Controls.Add(this.areaTypeGroupBox);
             this.byAreaGroupBox.Controls.Add(this.areaLandComboBox);
-            this.byAreaGroupBox.Controls.Add(this.label4);
+            this.byAreaGroupBox.Controls.Add(this.areaLandLabel);
             this.byAreaGroupBox.Controls.Add(this.catchnumComboBox);
             this.byAreaGroupBox.Controls.Add(this.openCATButton);
-            this.byAreaGroupBox.Controls.Add(this.label3);
+            this.byAreaGroupBox.Controls.Add(this.catchmentAttributeTableLabel);
             this.byAreaGroupBox.Controls.Add(this.catchmentAttributeTableTextBox);
-            this.byAreaGroupBox.Controls.Add(this.label2);
+            this.byAreaGroupBox.Controls.Add(this.catchnumLabel);
             this.byAreaGroupBox.Location = new System.Drawing.Point(13, 45);
             this.byAreaGroupBox.Name = "byAreaGroupBox";
             this.byAreaGroupBox.Size = new System.Drawing.Size(595, 177);
@@ -857,14 +857,14 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.byAreaRadioButton.Text = "By Area";
             this.byAreaRadioButton.UseVisualStyleBackColor = true;
             //
-            // label5
+            // areaWaterLabel
             //
-            this.label5.AutoSize = true;
-            this.label5.Location = new System.Drawing.Point(407, 128);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(61, 13);
-            this.label5.TabIndex = 8;
-            this.label5.Text = "Area Water";
+            this.areaWaterLabel.AutoSize = true;
+            this.areaWaterLabel.Location = new System.Drawing.Point(407, 128);
+            this.areaWaterLabel.Name = "areaWaterLabel";
+            this.areaWaterLabel.Size = new System.Drawing.Size(61, 13);
+            this.areaWaterLabel.TabIndex = 8;
+            this.areaWaterLabel.Text = "Area Water";
             //
             // areaTypeGroupBox
             //
@@ -918,14 +918,14 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.areaLandComboBox.Size = new System.Drawing.Size(173, 21);
             this.areaLandComboBox.TabIndex = 7;
             //
-            // label4
+            // areaLandLabel
             //
-            this.label4.AutoSize = true;
-            this.label4.Location = new System.Drawing.Point(214, 128);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(56, 13);
-            this.label4.TabIndex = 6;
-            this.label4.Text = "Area Land";
+            this.areaLandLabel.AutoSize = true;
+            this.areaLandLabel.Location = new System.Drawing.Point(214, 128);
+            this.areaLandLabel.Name = "areaLandLabel";
+            this.areaLandLabel.Size = new System.Drawing.Size(56, 13);
+            this.areaLandLabel.TabIndex = 6;
+            this.areaLandLabel.Text = "Area Land";
             //
             // catchnumComboBox
             //
@@ -944,14 +944,14 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.openCATButton.TabIndex = 4;
             this.openCATButton.UseVisualStyleBackColor = true;
             //
-            // label3
+            // catchmentAttributeTableLabel
             //
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(14, 69);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(130, 13);
-            this.label3.TabIndex = 3;
-            this.label3.Text = "Catchment Attribute Table";
+            this.catchmentAttributeTableLabel.AutoSize = true;
+            this.catchmentAttributeTableLabel.Location = new System.Drawing.Point(14, 69);
+            this.catchmentAttributeTableLabel.Name = "catchmentAttributeTableLabel";
+            this.catchmentAttributeTableLabel.Size = new System.Drawing.Size(130, 13);
+            this.catchmentAttributeTableLabel.TabIndex = 3;
+            this.catchmentAttributeTableLabel.Text = "Catchment Attribute Table";
             //
             // catchmentAttributeTableTextBox
             //
@@ -962,14 +962,14 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.catchmentAttributeTableTextBox.Size = new System.Drawing.Size(533, 20);
             this.catchmentAttributeTableTextBox.TabIndex = 2;
             //
-            // label2
+            // catchnumLabel
             //
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(13, 128);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(55, 13);
-            this.label2.TabIndex = 1;
-            this.label2.Text = "Catchnum";
+            this.catchnumLabel.AutoSize = true;
+            this.catchnumLabel.Location = new System.Drawing.Point(13, 128);
+            this.catchnumLabel.Name = "catchnumLabel";
+            this.catchnumLabel.Size = new System.Drawing.Size(55, 13);
+            this.catchnumLabel.TabIndex = 1;
+            this.catchnumLabel.Text = "Catchnum";
             //
             // byCountRadioButton
             //
@@ -1007,30 +1007,30 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.outputFileLabel.TabIndex = 97;
             this.outputFileLabel.Text = "Output File";
             //
-            // statusStrip1
+            // statusStrip
             //
-            this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.spacerToolStripStatusLabel2,
-            this.toolStripStatusLabel1,
+            this.statusStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.spacerToolStripStatusLabel,
+            this.statusToolStripStatusLabel,
             this.toolStripProgressBar,
             this.secondToolStripProgressBar});
-            this.statusStrip1.Location = new System.Drawing.Point(0, 634);
-            this.statusStrip1.Name = "statusStrip1";
-            this.statusStrip1.Size = new System.Drawing.Size(698, 22);
-            this.statusStrip1.TabIndex = 98;
-            this.statusStrip1.Text = "statusStrip1";
+            this.statusStrip.Location = new System.Drawing.Point(0, 634);
+            this.statusStrip.Name = "statusStrip";
+            this.statusStrip.Size = new System.Drawing.Size(698, 22);
+            this.statusStrip.TabIndex = 98;
+            this.statusStrip.Text = "statusStrip1";
             //
-            // spacerToolStripStatusLabel2
+            // spacerToolStripStatusLabel
             //
-            this.spacerToolStripStatusLabel2.Name = "spacerToolStripStatusLabel2";
-            this.spacerToolStripStatusLabel2.Size = new System.Drawing.Size(370, 17);
-            this.spacerToolStripStatusLabel2.Spring = true;
+            this.spacerToolStripStatusLabel.Name = "spacerToolStripStatusLabel";
+            this.spacerToolStripStatusLabel.Size = new System.Drawing.Size(370, 17);
+            this.spacerToolStripStatusLabel.Spring = true;
             //
-            // toolStripStatusLabel1
+            // statusToolStripStatusLabel
             //
-            this.toolStripStatusLabel1.Name = "toolStripStatusLabel1";
-            this.toolStripStatusLabel1.Size = new System.Drawing.Size(109, 17);
-            this.toolStripStatusLabel1.Text = "toolStripStatusLabel1";
+            this.statusToolStripStatusLabel.Name = "statusToolStripStatusLabel";
+            this.statusToolStripStatusLabel.Size = new System.Drawing.Size(109, 17);
+            this.statusToolStripStatusLabel.Text = "toolStripStatusLabel1";
             //
             // toolStripProgressBar
             //
@@ -1103,7 +1103,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(698, 656);
             this.Controls.Add(this.outputFileButton);
-            this.Controls.Add(this.statusStrip1);
+            this.Controls.Add(this.statusStrip);
             this.Controls.Add(this.duplicateRemovalGroupBox);
             this.Controls.Add(this.rankerFilesGroupBox);
             this.Controls.Add(this.outputFileTextBox);
@@ -1123,8 +1123,8 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.byAreaGroupBox.PerformLayout();
             this.areaTypeGroupBox.ResumeLayout(false);
             this.areaTypeGroupBox.PerformLayout();
-            this.statusStrip1.ResumeLayout(false);
-            this.statusStrip1.PerformLayout();
+            this.statusStrip.ResumeLayout(false);
+            this.statusStrip.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.rankerFileDataGridView)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
