@@ -90,7 +90,7 @@ namespace BenchmarkBuilder.UserInterface.CombineRanker
             this.rankerFileDataGridView.RowDrop += new EventHandler<DragRowEventArgs> (this.RankerFileDataGridView_RowDrop);
             this.outputFileButton.Click += new EventHandler (OutputFileButton_Click);
             this.overlapTextBox.Text = "100";
-            // Line 89 set Checked before the handler was attached, so no handler ran then. Setting
+            // Checked was set above before the handler was attached, so no handler ran then. Setting
             // it false and back to true now makes ByCountRadioButton_CheckedChanged run, which
             // disables the by-area controls at startup.
             this.byCountRadioButton.Checked = false;
