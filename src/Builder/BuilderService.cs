@@ -248,7 +248,7 @@ namespace BenchmarkBuilder.Builder
                 // write the output to a file...
                 DateTime dateTime = DateTime.Now;
                 SaveOutput(_builderOutputs, dateTime);
-                SaveOutput2(_builderOutputs, _catchTable, dateTime);
+                SaveAreaOutput(_builderOutputs, _catchTable, dateTime);
                 FinishTime = DateTime.Now;
                 OnProcessorFinished();
             }
@@ -1081,7 +1081,7 @@ namespace BenchmarkBuilder.Builder
         /// Writes the per-catchment land and water areas for each area, in member order, to two
         /// files that share the run prefix.
         /// </summary>
-        private void SaveOutput2(List<BuilderOutput> builderOutputs, CatchmentTable catchTable, DateTime date)
+        private void SaveAreaOutput(List<BuilderOutput> builderOutputs, CatchmentTable catchTable, DateTime date)
         {
             string filePrefix = Path.Combine(BuilderParameters.OutputDirectory, date.ToString("yyyy_MM_dd_HHmm"));
             TextWriter localTextWriter =
