@@ -599,20 +599,20 @@ namespace BenchmarkBuilder.Builder
                 {
                     worker.IsCancelled = true;
                 }
-                // Despite its name, allFinished is set to true when any worker is still active.
+                // isAnyWorkerActive is set to true when any worker is still active.
                 // PostRun therefore runs only when every worker has been flagged IsCancelled.
-                bool allFinished = false;
+                bool isAnyWorkerActive = false;
                 foreach (var localWorker in _workers)
                 {
                     if (!localWorker.IsCancelled)
                     {
-                        allFinished = true;
+                        isAnyWorkerActive = true;
                     }
                 }
 
                 // Only the completion that flags the last active worker reaches this branch, so
                 // outputs are saved once per run.
-                if (!allFinished)
+                if (!isAnyWorkerActive)
                 {
                     PostRun();
                 }
@@ -820,16 +820,16 @@ namespace BenchmarkBuilder.Builder
 
                 // This is set to true when any worker is still active. PostRun runs only when none
                 // are.
-                bool allFinished = false;
+                bool isAnyWorkerActive = false;
                 foreach (var localWorker in _workers)
                 {
                     if (!localWorker.IsCancelled)
                     {
-                        allFinished = true;
+                        isAnyWorkerActive = true;
                     }
                 }
 
-                if (!allFinished)
+                if (!isAnyWorkerActive)
                 {
                     PostRun();
                 }
