@@ -65,7 +65,7 @@ namespace BenchmarkBuilder
         }
 
         public BuilderSeedCatchmentArgument(CatchmentTable catchmntTable,
-                                            List<StreamCatchIndexOrder> strmOrdered,
+                                            List<StreamCatchIndexOrder> orderedStreams,
                                             SeedTypes seedtyp,
                                             SeedCatchment seed,
                                             int startSeedIdx,
@@ -80,7 +80,7 @@ namespace BenchmarkBuilder
                                             bool isLog)
         {
             CatchmentsTable = catchmntTable;
-            StreamsList = strmOrdered;
+            StreamsList = orderedStreams;
             SeedType = seedtyp;
             StartSeed = seed;
             StartSeedListIndex = startSeedIdx;

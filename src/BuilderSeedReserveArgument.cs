@@ -65,7 +65,7 @@ namespace BenchmarkBuilder
         }
 
         public BuilderSeedReserveArgument(CatchmentTable catchmntTable,
-                                            List<StreamCatchIndexOrder> strmOrdered,
+                                            List<StreamCatchIndexOrder> orderedStreams,
                                             SeedTypes seedtyp,
                                             SeedReserve seedRes,
                                             int startSeedIdx,
@@ -80,7 +80,7 @@ namespace BenchmarkBuilder
                                             bool isLog)
         {
             CatchmentsTable = catchmntTable;
-            StreamsList = strmOrdered;
+            StreamsList = orderedStreams;
             SeedType = seedtyp;
             StartSeed = seedRes;
             StartSeedListIndex = startSeedIdx;

@@ -49,7 +49,7 @@ namespace BenchmarkBuilder.Builder
         /// The stream list holds every catchment sorted by Order1_3. Logging is not used by the
         /// processor.
         /// </summary>
-        public BuilderProcessor(CatchmentTable catchTable, List<StreamCatchIndexOrder> strmOrdered,
+        public BuilderProcessor(CatchmentTable catchTable, List<StreamCatchIndexOrder> orderedStreams,
                                 SeedTypes seedType, SeedCatchment seed, int seedListIndex,
                                 bool isConstructBenchmarks, List<double> intactnessThresholds,
                                 double areaTargetMultiplier, AreaTargetType areaTargetType,
@@ -59,7 +59,7 @@ namespace BenchmarkBuilder.Builder
         {
             _catchTable = catchTable;
             _records = catchTable.Records;
-            _streams = strmOrdered;
+            _streams = orderedStreams;
             _seedType = seedType;
             _seed = seed;
             StartSeedListIndex = seedListIndex;

@@ -20,7 +20,7 @@ namespace BenchmarkBuilder.Builder
         #region Fields...
         private CatchmentNeighbourTable _nbrTable;
         private CatchmentTable _catchTable;
-        private List<Models.StreamModel.StreamCatchIndexOrder> _strmOrdered;
+        private List<Models.StreamModel.StreamCatchIndexOrder> _orderedStreams;
         private SeedCatchmentTable _seedsTable;
         private SeedReserveTable _seedReservesTable;
 
@@ -210,13 +210,13 @@ namespace BenchmarkBuilder.Builder
                 OnProcessorStatusChanged("Sorting stream table...");
                 // Stream entries are built from each catchment's index, Order2 and Order1_3, then
                 // sorted once. Every seed shares this sorted list.
-                _strmOrdered = new List<Models.StreamModel.StreamCatchIndexOrder>();
-                foreach (var catch1 in _catchTable.Records)
+                _orderedStreams = new List<Models.StreamModel.StreamCatchIndexOrder>();
+                foreach (var catchment in _catchTable.Records)
                 {
-                    _strmOrdered.Add(new Models.StreamModel.StreamCatchIndexOrder(catch1.Index, catch1.Order2,
-                                                                                  catch1.Order1_3));
+                    _orderedStreams.Add(new Models.StreamModel.StreamCatchIndexOrder(catchment.Index, catchment.Order2,
+                                                                                  catchment.Order1_3));
                 }
-                _strmOrdered.Sort();
+                _orderedStreams.Sort();
             }
             else
             {
@@ -282,7 +282,7 @@ namespace BenchmarkBuilder.Builder
         /// Sequential version of the catchment-seed build on the calling thread. It stops after the
         /// seed in progress when IsRunning is cleared.
         /// </summary>
-        private List<BuilderOutput> DoSeedCatchmentBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> strmOrdered)
+        private List<BuilderOutput> DoSeedCatchmentBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> orderedStreams)
         {
             // seeds builder...
             // loads the seeds...
@@ -312,7 +312,7 @@ namespace BenchmarkBuilder.Builder
             {
                 SeedCatchment seed = seeds.Records[counter];
                 // process the data...
-                BuilderProcessor proc = new BuilderProcessor(catchTable, strmOrdered,
+                BuilderProcessor proc = new BuilderProcessor(catchTable, orderedStreams,
                                                              SeedTypes.Catchment, seed, counter,
                                                              BuilderParameters.ConstructBenchmarks,
                                                              Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
@@ -345,7 +345,7 @@ namespace BenchmarkBuilder.Builder
         /// Sequential version of the reserve-seed build. Each reserve is seeded from its first
         /// catchment number.
         /// </summary>
-        private List<BuilderOutput> DoSeedReserveBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> strmOrdered)
+        private List<BuilderOutput> DoSeedReserveBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> orderedStreams)
         {
             // seeds builder...
             // loads the 'seeds'...
@@ -377,7 +377,7 @@ namespace BenchmarkBuilder.Builder
                 SeedCatchment seed = new SeedCatchment(seedReserve.Catchnums[0],
                                                        seedReserve.AreaTarget);
                 // process the data...
-                BuilderProcessor proc = new BuilderProcessor(catchTable, strmOrdered,
+                BuilderProcessor proc = new BuilderProcessor(catchTable, orderedStreams,
                                                              SeedTypes.Reserve, seed, counter,
                                                              BuilderParameters.ConstructBenchmarks,
                                                              Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
@@ -512,7 +512,7 @@ namespace BenchmarkBuilder.Builder
         private void SeedCatchmentStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
             SeedCatchment seed = _seedsTable.Records[seedListIndex];
-            BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _strmOrdered,
+            BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _orderedStreams,
                                         SeedTypes.Catchment, seed, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
                                         BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>(){0},
@@ -717,7 +717,7 @@ namespace BenchmarkBuilder.Builder
         private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int argsSeedListIndex)
         {
             SeedReserve seedReserve = _seedReservesTable.Records[argsSeedListIndex];
-            BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _strmOrdered,
+            BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _orderedStreams,
                                         SeedTypes.Reserve, seedReserve, argsSeedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
                                         BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>() { 0 },
