@@ -64,35 +64,35 @@ namespace BenchmarkBuilder
             get; set;
         }
 
-        public BuilderSeedCatchmentArgument(CatchmentTable catchmntTable,
+        public BuilderSeedCatchmentArgument(CatchmentTable catchmentsTable,
                                             List<StreamCatchIndexOrder> orderedStreams,
-                                            SeedTypes seedtyp,
+                                            SeedTypes seedType,
                                             SeedCatchment seed,
                                             int startSeedIdx,
                                             bool isConstructBenchmarks,
                                             List<double> intactnessThresholds,
-                                            double areaTargetMult,
-                                            AreaTargetType areaTargetTyp,
+                                            double areaTargetMultiplier,
+                                            AreaTargetType areaTargetType,
                                             bool isHandleIsolatedCatchments,
                                             bool isOutputUpCatchments,
                                             bool isOutputDownCatchments,
                                             bool isOutputHydrologyMetrics,
-                                            bool isLog)
+                                            bool isLogging)
         {
-            CatchmentsTable = catchmntTable;
+            CatchmentsTable = catchmentsTable;
             StreamsList = orderedStreams;
-            SeedType = seedtyp;
+            SeedType = seedType;
             StartSeed = seed;
             StartSeedListIndex = startSeedIdx;
             IsConstructingBenchmarks = isConstructBenchmarks;
             IntactnessThresholds = intactnessThresholds;
-            AreaTargetMultiplier = areaTargetMult;
-            AreaTargetType = areaTargetTyp;
+            AreaTargetMultiplier = areaTargetMultiplier;
+            AreaTargetType = areaTargetType;
             IsHandleIsolatedCatchments = isHandleIsolatedCatchments;
             IsOutputUpstreamCatchments = isOutputUpCatchments;
             IsOutputDownstreamCatchments = isOutputDownCatchments;
             IsOutputHydrologyMetrics = isOutputHydrologyMetrics;
-            IsLogging = isLog;
+            IsLogging = isLogging;
         }
     }
 }

@@ -64,35 +64,35 @@ namespace BenchmarkBuilder
             get; set;
         }
 
-        public BuilderSeedReserveArgument(CatchmentTable catchmntTable,
+        public BuilderSeedReserveArgument(CatchmentTable catchmentsTable,
                                             List<StreamCatchIndexOrder> orderedStreams,
-                                            SeedTypes seedtyp,
-                                            SeedReserve seedRes,
+                                            SeedTypes seedType,
+                                            SeedReserve seed,
                                             int startSeedIdx,
                                             bool isConstructBenchmarks,
                                             List<double> intactnessThresholds,
-                                            double areaTargetMult,
+                                            double areaTargetMultiplier,
                                             AreaTargetType areaTargetType,
                                             bool isHandleIsolatedCatchments,
                                             bool isOutputUpCatchments,
                                             bool isOutputDownCatchments,
                                             bool isOutputHydrologyMetrics,
-                                            bool isLog)
+                                            bool isLogging)
         {
-            CatchmentsTable = catchmntTable;
+            CatchmentsTable = catchmentsTable;
             StreamsList = orderedStreams;
-            SeedType = seedtyp;
-            StartSeed = seedRes;
+            SeedType = seedType;
+            StartSeed = seed;
             StartSeedListIndex = startSeedIdx;
             IsConstructingBenchmarks = isConstructBenchmarks;
             IntactnessThresholds = intactnessThresholds;
-            AreaTargetMultiplier = areaTargetMult;
+            AreaTargetMultiplier = areaTargetMultiplier;
             AreaTargetType = areaTargetType;
             IsHandleIsolatedCatchments = isHandleIsolatedCatchments;
             IsOutputUpstreamCatchments = isOutputUpCatchments;
             IsOutputDownstreamCatchments = isOutputDownCatchments;
             IsOutputHydrologyMetrics = isOutputHydrologyMetrics;
-            IsLogging = isLog;
+            IsLogging = isLogging;
         }
 
     }
