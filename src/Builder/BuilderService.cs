@@ -324,9 +324,8 @@ namespace BenchmarkBuilder.Builder
                                                              BuilderParameters.RunOutputHydrologyMetrics, false);
                 proc.Build();
                 // save the output...
-                BuilderOutput output = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
-                                                         "PB_" + seed.Catchnum);
-                builderOutputs.Add(output);
+                builderOutputs.Add(new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+                                                         "PB_" + seed.Catchnum));
                 // process the iteration progress...
                 _seedRunCount++;
                 OnProcessorProgressChanged(_seedRunCount);
@@ -394,9 +393,8 @@ namespace BenchmarkBuilder.Builder
                 }
 
                 // save the output...
-                BuilderOutput output = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
-                                                         seedReserve.Name);
-                builderOutputs.Add(output);
+                builderOutputs.Add(new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+                                                         seedReserve.Name));
                 // process the iteration progress...
                 _seedRunCount++;
                 OnProcessorProgressChanged(_seedRunCount);
@@ -545,9 +543,8 @@ namespace BenchmarkBuilder.Builder
             proc.Build();
 
             // send the result back...
-            BuilderOutput builderOutput = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+            e.Result = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
                 "PB_" + args.StartSeed.Catchnum);
-            e.Result = builderOutput;
 
         }
 
@@ -770,9 +767,8 @@ namespace BenchmarkBuilder.Builder
             }
 
             // send the result back...
-            BuilderOutput builderOutput = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+            e.Result = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
                 args.StartSeed.Name);
-            e.Result = builderOutput;
 
         }
 
@@ -944,8 +940,7 @@ namespace BenchmarkBuilder.Builder
         {
             // write the upstream catchments file...
             TextWriter textWriterUp = new StreamWriter(filePrefix + "_ROW_UPSTREAM_CATCHMENTS.csv");
-            string header = GetUpDownStreamFileHeader(date);
-            textWriterUp.WriteLine(header);
+            textWriterUp.WriteLine(GetUpDownStreamFileHeader(date));
             foreach (BuilderOutput r in builderOutputs)
             {
                 if (r.CatchmentAggregation != null)
@@ -969,8 +964,7 @@ namespace BenchmarkBuilder.Builder
         {
             // write the downstream catchments file...
             TextWriter textWriterDown = new StreamWriter(filePrefix + "_ROW_DOWNSTREAM_CATCHMENTS.csv");
-            string header = GetUpDownStreamFileHeader(date);
-            textWriterDown.WriteLine(header);
+            textWriterDown.WriteLine(GetUpDownStreamFileHeader(date));
             foreach (BuilderOutput r in builderOutputs)
             {
                 if (r.CatchmentAggregation != null)
