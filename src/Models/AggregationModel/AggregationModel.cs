@@ -29,9 +29,9 @@ namespace BenchmarkBuilder.Models.AggregationModel
         /// Catchments may be added more than once, but each sub-sub code is recorded only once;
         /// List.Contains makes each add linear in the number of codes.
         /// </summary>
-        public void AddCatchment(CatchmentIndex catchmntIdx, string subsubcode)
+        public void AddCatchment(CatchmentIndex catchmentIndex, string subsubcode)
         {
-            Catchments.Add(catchmntIdx);
+            Catchments.Add(catchmentIndex);
             if (!UniqueSubSubCodes.Contains(subsubcode))
             {
                 UniqueSubSubCodes.Add(subsubcode);
@@ -111,19 +111,19 @@ namespace BenchmarkBuilder.Models.AggregationModel
         /// </summary>
         public double CumulativeStreamLength { get; set; }
 
-        public AggregationStatistic(double areaTarg)
+        public AggregationStatistic(double areaTarget)
         {
-            AreaTarget = areaTarg;
+            AreaTarget = areaTarget;
         }
 
 
         /// <summary>
         /// Add a catchment to the statistics
         /// </summary>
-        public bool AddCatchment(Catchment catchmnt, AreaTargetType areaTargetType)
+        public bool AddCatchment(Catchment catchment, AreaTargetType areaTargetType)
         {
             // Land and Water -------------------------------------------
-            double CatchArea_LandWater = (catchmnt.AreaLand + catchmnt.AreaWater);
+            double CatchArea_LandWater = (catchment.AreaLand + catchment.AreaWater);
 
             CumulativeArea_LandWater += CatchArea_LandWater;
 
@@ -132,33 +132,33 @@ namespace BenchmarkBuilder.Models.AggregationModel
 
             // Called after the total has been increased, since the helper removes this catchment's
             // area from the total to get the previous weight.
-            AreaWeightedMeanIntactness_LandWater = AreaWeightedIntactness(AreaWeightedMeanIntactness_LandWater, CumulativeArea_LandWater, catchmnt.Intactness, CatchArea_LandWater);
+            AreaWeightedMeanIntactness_LandWater = AreaWeightedIntactness(AreaWeightedMeanIntactness_LandWater, CumulativeArea_LandWater, catchment.Intactness, CatchArea_LandWater);
 
 
 
             // Land -----------------------------------------------------
-            CumulativeArea_Land += catchmnt.AreaLand;
+            CumulativeArea_Land += catchment.AreaLand;
 
             // Land figures change only when the catchment has land area, so a zero-area catchment
             // cannot make the weighted mean divide 0 by 0 while the total is still zero.
-            if (catchmnt.AreaLand > 0)
+            if (catchment.AreaLand > 0)
             {
                 // Area land as a percentage of target
                 CumulativeAreaPercentTarget_Land = CumulativeArea_Land / AreaTarget;
 
-                AreaWeightedMeanIntactness_Land = AreaWeightedIntactness(AreaWeightedMeanIntactness_Land, CumulativeArea_Land, catchmnt.Intactness, catchmnt.AreaLand);
+                AreaWeightedMeanIntactness_Land = AreaWeightedIntactness(AreaWeightedMeanIntactness_Land, CumulativeArea_Land, catchment.Intactness, catchment.AreaLand);
             }
 
 
             // Water ----------------------------------------------------
-            CumulativeArea_Water += catchmnt.AreaWater;
+            CumulativeArea_Water += catchment.AreaWater;
 
-            if (catchmnt.AreaWater > 0)
+            if (catchment.AreaWater > 0)
             {
                 // Area water as a percentage of target
                 CumulativeAreaPercentTarget_Water = CumulativeArea_Water / AreaTarget;
 
-                AreaWeightedMeanIntactness_Water = AreaWeightedIntactness(AreaWeightedMeanIntactness_Water, CumulativeArea_Water, catchmnt.Intactness, catchmnt.AreaWater);
+                AreaWeightedMeanIntactness_Water = AreaWeightedIntactness(AreaWeightedMeanIntactness_Water, CumulativeArea_Water, catchment.Intactness, catchment.AreaWater);
             }
 
 
@@ -190,7 +190,7 @@ namespace BenchmarkBuilder.Models.AggregationModel
 
 
             // CumulativeStreamLength -------------------------------------
-            CumulativeStreamLength += catchmnt.StreamLength;
+            CumulativeStreamLength += catchment.StreamLength;
 
             return true;
         }
