@@ -40,10 +40,10 @@ namespace BenchmarkBuilder.Configuration.Project
         /// Reading happens inside the constructor, so a missing or malformed file throws here and
         /// no object is returned.
         /// </summary>
-        public Project(string filenme)
+        public Project(string filename)
         {
-            this.Filename = filenme;
-            ReadProject(filenme);
+            this.Filename = filename;
+            ReadProject(filename);
         }
 
         #endregion
@@ -53,36 +53,36 @@ namespace BenchmarkBuilder.Configuration.Project
         /// <summary>
         /// The read project.
         /// </summary>
-        /// <param name="filenme">
-        /// The filenme.
+        /// <param name="filename">
+        /// The file name.
         /// </param>
-        public void ReadProject(string filenme)
+        public void ReadProject(string filename)
         {
             XmlDocument doc = new XmlDocument();
             // With no resolver, loading never fetches external entities or DTDs that the file
             // refers to.
             doc.XmlResolver = null;
-            doc.Load(filenme);
+            doc.Load(filename);
             // Only the first "project" element is read, and if the file has none, indexing it
             // gives null and reading fails.
-            XmlNodeReader nodrdr = new XmlNodeReader(doc.GetElementsByTagName("project")[0]);
+            XmlNodeReader nodeReader = new XmlNodeReader(doc.GetElementsByTagName("project")[0]);
 
             XmlSerializer ser = new XmlSerializer(typeof(ProjectRoot));
-            this.Root = (ProjectRoot)ser.Deserialize(nodrdr);
-            nodrdr.Close();
+            this.Root = (ProjectRoot)ser.Deserialize(nodeReader);
+            nodeReader.Close();
         }
 
         /// <summary>
         /// The save project.
         /// </summary>
-        /// <param name="filenme">
-        /// The filenme.
+        /// <param name="filename">
+        /// The file name.
         /// </param>
-        public void SaveProject(string filenme)
+        public void SaveProject(string filename)
         {
             // Any existing file is overwritten. If serializing throws, the writer is not closed
             // and the file may be left partly written.
-            TextWriter tw = new StreamWriter(filenme);
+            TextWriter tw = new StreamWriter(filename);
             XmlSerializer ser = new XmlSerializer(typeof(ProjectRoot));
 
             // Serializes the project root object.

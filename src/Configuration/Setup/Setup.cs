@@ -36,11 +36,11 @@ namespace BenchmarkBuilder.Configuration.Setup {
         /// <summary>
         /// Initializes a new instance of the Setup class.
         /// </summary>
-        /// <param name="filenme">
-        /// The filenme.
+        /// <param name="filename">
+        /// The file name.
         /// </param>
-        public Setup(string filenme) {
-            this.Filename = filenme;
+        public Setup(string filename) {
+            this.Filename = filename;
             // A root is created before reading, because when the file is missing the defaults are
             // written into this object.
             this.Root = new SetupRoot();
@@ -54,25 +54,25 @@ namespace BenchmarkBuilder.Configuration.Setup {
         /// <summary>
         /// The read setup.
         /// </summary>
-        /// <param name="filenme">
-        /// The filenme.
+        /// <param name="filename">
+        /// The file name.
         /// </param>
-        public void ReadSetup(string filenme) {
+        public void ReadSetup(string filename) {
             // When the file is missing, a default file is created and saved, so later runs take
             // the read branch.
-            if (File.Exists(filenme)) {
+            if (File.Exists(filename)) {
                 XmlDocument doc = new XmlDocument();
                 // With no resolver, loading never fetches external entities or DTDs that the file
                 // refers to.
                 doc.XmlResolver = null;
-                doc.Load(filenme);
+                doc.Load(filename);
                 // Only the first "setup" element is deserialized, and a file without one fails
                 // here.
-                XmlNodeReader nodrdr = new XmlNodeReader(doc.GetElementsByTagName("setup")[0]);
+                XmlNodeReader nodeReader = new XmlNodeReader(doc.GetElementsByTagName("setup")[0]);
 
                 XmlSerializer ser = new XmlSerializer(typeof(SetupRoot));
-                this.Root = (SetupRoot)ser.Deserialize(nodrdr);
-                nodrdr.Close();
+                this.Root = (SetupRoot)ser.Deserialize(nodeReader);
+                nodeReader.Close();
             } else {
                 // Setup some default values
                 this.Root.Width = 690;
@@ -94,19 +94,19 @@ namespace BenchmarkBuilder.Configuration.Setup {
 
                 // The defaults are written at once, so a missing file is never seen as missing
                 // again.
-                this.SaveSetup(filenme);
+                this.SaveSetup(filename);
             }
         }
 
         /// <summary>
         /// The save setup.
         /// </summary>
-        /// <param name="filenme">
-        /// The filenme.
+        /// <param name="filename">
+        /// The file name.
         /// </param>
-        public void SaveSetup(string filenme) {
+        public void SaveSetup(string filename) {
             // Any existing file is overwritten. If serializing throws, the writer is not closed.
-            TextWriter tw = new StreamWriter(filenme);
+            TextWriter tw = new StreamWriter(filename);
             XmlSerializer ser = new XmlSerializer(typeof(SetupRoot));
 
             // Serializes the setup root object.

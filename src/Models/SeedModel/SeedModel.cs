@@ -11,10 +11,10 @@ namespace BenchmarkBuilder.Models.SeedModel
         public List<SeedCatchment> Records { get; private set; }
         public int RecordCount { get; private set; }
 
-        public SeedCatchmentTable(string filenme, string tablename, string catchnumheader, string areatargetheader)
+        public SeedCatchmentTable(string filename, string tablename, string catchnumheader, string areatargetheader)
         {
-            Filename = filenme;
-            ReadFile(filenme, tablename, catchnumheader, areatargetheader);
+            Filename = filename;
+            ReadFile(filename, tablename, catchnumheader, areatargetheader);
         }
 
         /// <summary>
