@@ -14,7 +14,7 @@ namespace BenchmarkBuilder.Table
 	/// </summary>
 	public class TableReader
 	{
-		private DataSet _dataTable = null;
+		private DataSet _dataSet = null;
 		private TextReader _tr = null;
 
 		public List<TableHeaderInfo> Headers { get; private set; }
@@ -28,8 +28,7 @@ namespace BenchmarkBuilder.Table
 			FileType = FileUtils.GetFileType(filename);
 
 			// An empty text file has no headers (null), so no header is found in it.
-			List<TableHeaderInfo> headers = TableInfo.GetHeaders(filename) ?? new List<TableHeaderInfo>();
-			Headers = headers;
+			Headers = TableInfo.GetHeaders(filename) ?? new List<TableHeaderInfo>();
 
 			switch (FileType)
 			{
@@ -48,7 +47,7 @@ namespace BenchmarkBuilder.Table
 
 				case InputFileTypes.DBF:
 
-					_dataTable = TableData.GetTableData(filename, tablename);
+					_dataSet = TableData.GetTableData(filename, tablename);
 
 					break;
 			}
@@ -136,10 +135,10 @@ namespace BenchmarkBuilder.Table
 
 			// CurrentRow is the index of the next row to read and only advances on success, so
 			// repeated calls past the end keep returning null.
-			if (CurrentRow < _dataTable.Tables[0].Rows.Count)
+			if (CurrentRow < _dataSet.Tables[0].Rows.Count)
 			{
-				DataRow row = _dataTable.Tables[0].Rows[CurrentRow];
-				for (int i = 0; i < _dataTable.Tables[0].Columns.Count; i++)
+				DataRow row = _dataSet.Tables[0].Rows[CurrentRow];
+				for (int i = 0; i < _dataSet.Tables[0].Columns.Count; i++)
 				{
 					string val = row[i].ToString();
 
