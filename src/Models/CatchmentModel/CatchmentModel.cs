@@ -280,7 +280,7 @@ namespace BenchmarkBuilder.Models.CatchmentModel
         public int Zone { get; set; }
 
         /// <summary>
-        /// Catchment Zone Type
+        /// Catchment isolated flag (non-zero when the catchment is isolated)
         /// </summary>
         public int IsIsolated { get; set; }
 
