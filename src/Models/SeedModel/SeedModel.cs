@@ -102,10 +102,10 @@ namespace BenchmarkBuilder.Models.SeedModel
         {
         }
 
-        public SeedCatchment(int cnum, double areatarg)
+        public SeedCatchment(int cnum, double areaTarget)
         {
             Catchnum = cnum;
-            AreaTarget = areatarg;
+            AreaTarget = areaTarget;
         }
 
         public int CompareTo(SeedCatchment other)
@@ -140,11 +140,11 @@ namespace BenchmarkBuilder.Models.SeedModel
             Catchnums = new List<int>();
         }
 
-        public SeedReserve(string reservename, List<int> cnums, double areatarg)
+        public SeedReserve(string reservename, List<int> cnums, double areaTarget)
         {
             Name = reservename;
             Catchnums = cnums;
-            AreaTarget = areatarg;
+            AreaTarget = areaTarget;
         }
 
     }
