@@ -711,11 +711,11 @@ namespace BenchmarkBuilder.Builder
         /// Starts a worker on the reserve at the given index. As for catchment seeds, the thresholds
         /// are read only when constructing; otherwise a single threshold of 0 is given.
         /// </summary>
-        private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int argsSeedListIndex)
+        private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
-            SeedReserve seedReserve = _seedReservesTable.Records[argsSeedListIndex];
+            SeedReserve seedReserve = _seedReservesTable.Records[seedListIndex];
             BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _orderedStreams,
-                                        SeedTypes.Reserve, seedReserve, argsSeedListIndex,
+                                        SeedTypes.Reserve, seedReserve, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
                                         BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>() { 0 },
                                         Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier),
