@@ -64,35 +64,35 @@ namespace BenchmarkBuilder
             get; set;
         }
 
-        public BuilderSeedReserveArgument(CatchmentTable catchmntTable,
-                                            List<StreamCatchIndexOrder> strmOrdered,
-                                            SeedTypes seedtyp,
-                                            SeedReserve seedRes,
+        public BuilderSeedReserveArgument(CatchmentTable catchmentsTable,
+                                            List<StreamCatchIndexOrder> orderedStreams,
+                                            SeedTypes seedType,
+                                            SeedReserve seed,
                                             int startSeedIdx,
                                             bool isConstructBenchmarks,
                                             List<double> intactnessThresholds,
-                                            double areaTargetMult,
+                                            double areaTargetMultiplier,
                                             AreaTargetType areaTargetType,
                                             bool isHandleIsolatedCatchments,
                                             bool isOutputUpCatchments,
                                             bool isOutputDownCatchments,
                                             bool isOutputHydrologyMetrics,
-                                            bool isLog)
+                                            bool isLogging)
         {
-            CatchmentsTable = catchmntTable;
-            StreamsList = strmOrdered;
-            SeedType = seedtyp;
-            StartSeed = seedRes;
+            CatchmentsTable = catchmentsTable;
+            StreamsList = orderedStreams;
+            SeedType = seedType;
+            StartSeed = seed;
             StartSeedListIndex = startSeedIdx;
             IsConstructingBenchmarks = isConstructBenchmarks;
             IntactnessThresholds = intactnessThresholds;
-            AreaTargetMultiplier = areaTargetMult;
+            AreaTargetMultiplier = areaTargetMultiplier;
             AreaTargetType = areaTargetType;
             IsHandleIsolatedCatchments = isHandleIsolatedCatchments;
             IsOutputUpstreamCatchments = isOutputUpCatchments;
             IsOutputDownstreamCatchments = isOutputDownCatchments;
             IsOutputHydrologyMetrics = isOutputHydrologyMetrics;
-            IsLogging = isLog;
+            IsLogging = isLogging;
         }
 
     }

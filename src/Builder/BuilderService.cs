@@ -20,7 +20,7 @@ namespace BenchmarkBuilder.Builder
         #region Fields...
         private CatchmentNeighbourTable _nbrTable;
         private CatchmentTable _catchTable;
-        private List<Models.StreamModel.StreamCatchIndexOrder> _strmOrdered;
+        private List<Models.StreamModel.StreamCatchIndexOrder> _orderedStreams;
         private SeedCatchmentTable _seedsTable;
         private SeedReserveTable _seedReservesTable;
 
@@ -210,13 +210,13 @@ namespace BenchmarkBuilder.Builder
                 OnProcessorStatusChanged("Sorting stream table...");
                 // Stream entries are built from each catchment's index, Order2 and Order1_3, then
                 // sorted once. Every seed shares this sorted list.
-                _strmOrdered = new List<Models.StreamModel.StreamCatchIndexOrder>();
-                foreach (var catch1 in _catchTable.Records)
+                _orderedStreams = new List<Models.StreamModel.StreamCatchIndexOrder>();
+                foreach (var catchment in _catchTable.Records)
                 {
-                    _strmOrdered.Add(new Models.StreamModel.StreamCatchIndexOrder(catch1.Index, catch1.Order2,
-                                                                                  catch1.Order1_3));
+                    _orderedStreams.Add(new Models.StreamModel.StreamCatchIndexOrder(catchment.Index, catchment.Order2,
+                                                                                  catchment.Order1_3));
                 }
-                _strmOrdered.Sort();
+                _orderedStreams.Sort();
             }
             else
             {
@@ -248,7 +248,7 @@ namespace BenchmarkBuilder.Builder
                 // write the output to a file...
                 DateTime dateTime = DateTime.Now;
                 SaveOutput(_builderOutputs, dateTime);
-                SaveOutput2(_builderOutputs, _catchTable, dateTime);
+                SaveAreaOutput(_builderOutputs, _catchTable, dateTime);
                 FinishTime = DateTime.Now;
                 OnProcessorFinished();
             }
@@ -282,7 +282,7 @@ namespace BenchmarkBuilder.Builder
         /// Sequential version of the catchment-seed build on the calling thread. It stops after the
         /// seed in progress when IsRunning is cleared.
         /// </summary>
-        private List<BuilderOutput> DoSeedCatchmentBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> strmOrdered)
+        private List<BuilderOutput> DoSeedCatchmentBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> orderedStreams)
         {
             // seeds builder...
             // loads the seeds...
@@ -312,7 +312,7 @@ namespace BenchmarkBuilder.Builder
             {
                 SeedCatchment seed = seeds.Records[counter];
                 // process the data...
-                BuilderProcessor proc = new BuilderProcessor(catchTable, strmOrdered,
+                BuilderProcessor proc = new BuilderProcessor(catchTable, orderedStreams,
                                                              SeedTypes.Catchment, seed, counter,
                                                              BuilderParameters.ConstructBenchmarks,
                                                              Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
@@ -324,9 +324,8 @@ namespace BenchmarkBuilder.Builder
                                                              BuilderParameters.RunOutputHydrologyMetrics, false);
                 proc.Build();
                 // save the output...
-                BuilderOutput output = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
-                                                         "PB_" + seed.Catchnum);
-                builderOutputs.Add(output);
+                builderOutputs.Add(new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+                                                         "PB_" + seed.Catchnum));
                 // process the iteration progress...
                 _seedRunCount++;
                 OnProcessorProgressChanged(_seedRunCount);
@@ -345,7 +344,7 @@ namespace BenchmarkBuilder.Builder
         /// Sequential version of the reserve-seed build. Each reserve is seeded from its first
         /// catchment number.
         /// </summary>
-        private List<BuilderOutput> DoSeedReserveBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> strmOrdered)
+        private List<BuilderOutput> DoSeedReserveBuilder(CatchmentTable catchTable, List<Models.StreamModel.StreamCatchIndexOrder> orderedStreams)
         {
             // seeds builder...
             // loads the 'seeds'...
@@ -377,7 +376,7 @@ namespace BenchmarkBuilder.Builder
                 SeedCatchment seed = new SeedCatchment(seedReserve.Catchnums[0],
                                                        seedReserve.AreaTarget);
                 // process the data...
-                BuilderProcessor proc = new BuilderProcessor(catchTable, strmOrdered,
+                BuilderProcessor proc = new BuilderProcessor(catchTable, orderedStreams,
                                                              SeedTypes.Reserve, seed, counter,
                                                              BuilderParameters.ConstructBenchmarks,
                                                              Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold),
@@ -394,9 +393,8 @@ namespace BenchmarkBuilder.Builder
                 }
 
                 // save the output...
-                BuilderOutput output = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
-                                                         seedReserve.Name);
-                builderOutputs.Add(output);
+                builderOutputs.Add(new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+                                                         seedReserve.Name));
                 // process the iteration progress...
                 _seedRunCount++;
                 OnProcessorProgressChanged(_seedRunCount);
@@ -512,7 +510,7 @@ namespace BenchmarkBuilder.Builder
         private void SeedCatchmentStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
             SeedCatchment seed = _seedsTable.Records[seedListIndex];
-            BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _strmOrdered,
+            BuilderSeedCatchmentArgument args = new BuilderSeedCatchmentArgument(_catchTable, _orderedStreams,
                                         SeedTypes.Catchment, seed, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
                                         BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>(){0},
@@ -545,9 +543,8 @@ namespace BenchmarkBuilder.Builder
             proc.Build();
 
             // send the result back...
-            BuilderOutput builderOutput = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+            e.Result = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
                 "PB_" + args.StartSeed.Catchnum);
-            e.Result = builderOutput;
 
         }
 
@@ -599,20 +596,20 @@ namespace BenchmarkBuilder.Builder
                 {
                     worker.IsCancelled = true;
                 }
-                // Despite its name, allFinished is set to true when any worker is still active.
+                // isAnyWorkerActive is set to true when any worker is still active.
                 // PostRun therefore runs only when every worker has been flagged IsCancelled.
-                bool allFinished = false;
+                bool isAnyWorkerActive = false;
                 foreach (var localWorker in _workers)
                 {
                     if (!localWorker.IsCancelled)
                     {
-                        allFinished = true;
+                        isAnyWorkerActive = true;
                     }
                 }
 
                 // Only the completion that flags the last active worker reaches this branch, so
                 // outputs are saved once per run.
-                if (!allFinished)
+                if (!isAnyWorkerActive)
                 {
                     PostRun();
                 }
@@ -714,11 +711,11 @@ namespace BenchmarkBuilder.Builder
         /// Starts a worker on the reserve at the given index. As for catchment seeds, the thresholds
         /// are read only when constructing; otherwise a single threshold of 0 is given.
         /// </summary>
-        private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int argsSeedListIndex)
+        private void SeedReserveStartWorker(ExtendedBackgroundWorker worker, int seedListIndex)
         {
-            SeedReserve seedReserve = _seedReservesTable.Records[argsSeedListIndex];
-            BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _strmOrdered,
-                                        SeedTypes.Reserve, seedReserve, argsSeedListIndex,
+            SeedReserve seedReserve = _seedReservesTable.Records[seedListIndex];
+            BuilderSeedReserveArgument args = new BuilderSeedReserveArgument(_catchTable, _orderedStreams,
+                                        SeedTypes.Reserve, seedReserve, seedListIndex,
                                         BuilderParameters.ConstructBenchmarks,
                                         BuilderParameters.ConstructBenchmarks ? Numeric.GetDoubleList(BuilderParameters.RunIntactnessThreshold) : new List<double>() { 0 },
                                         Convert.ToDouble(BuilderParameters.RunAreaTargetMultiplier),
@@ -770,9 +767,8 @@ namespace BenchmarkBuilder.Builder
             }
 
             // send the result back...
-            BuilderOutput builderOutput = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
+            e.Result = new BuilderOutput(proc.CatchmentAggregation, proc.UpstreamCatchments, proc.DownstreamCatchments, proc.AggregationStats, proc.StartSeedListIndex,
                 args.StartSeed.Name);
-            e.Result = builderOutput;
 
         }
 
@@ -820,16 +816,16 @@ namespace BenchmarkBuilder.Builder
 
                 // This is set to true when any worker is still active. PostRun runs only when none
                 // are.
-                bool allFinished = false;
+                bool isAnyWorkerActive = false;
                 foreach (var localWorker in _workers)
                 {
                     if (!localWorker.IsCancelled)
                     {
-                        allFinished = true;
+                        isAnyWorkerActive = true;
                     }
                 }
 
-                if (!allFinished)
+                if (!isAnyWorkerActive)
                 {
                     PostRun();
                 }
@@ -944,8 +940,7 @@ namespace BenchmarkBuilder.Builder
         {
             // write the upstream catchments file...
             TextWriter textWriterUp = new StreamWriter(filePrefix + "_ROW_UPSTREAM_CATCHMENTS.csv");
-            string header = GetUpDownStreamFileHeader(date);
-            textWriterUp.WriteLine(header);
+            textWriterUp.WriteLine(GetUpDownStreamFileHeader(date));
             foreach (BuilderOutput r in builderOutputs)
             {
                 if (r.CatchmentAggregation != null)
@@ -969,8 +964,7 @@ namespace BenchmarkBuilder.Builder
         {
             // write the downstream catchments file...
             TextWriter textWriterDown = new StreamWriter(filePrefix + "_ROW_DOWNSTREAM_CATCHMENTS.csv");
-            string header = GetUpDownStreamFileHeader(date);
-            textWriterDown.WriteLine(header);
+            textWriterDown.WriteLine(GetUpDownStreamFileHeader(date));
             foreach (BuilderOutput r in builderOutputs)
             {
                 if (r.CatchmentAggregation != null)
@@ -1081,7 +1075,7 @@ namespace BenchmarkBuilder.Builder
         /// Writes the per-catchment land and water areas for each area, in member order, to two
         /// files that share the run prefix.
         /// </summary>
-        private void SaveOutput2(List<BuilderOutput> builderOutputs, CatchmentTable catchTable, DateTime date)
+        private void SaveAreaOutput(List<BuilderOutput> builderOutputs, CatchmentTable catchTable, DateTime date)
         {
             string filePrefix = Path.Combine(BuilderParameters.OutputDirectory, date.ToString("yyyy_MM_dd_HHmm"));
             TextWriter localTextWriter =
