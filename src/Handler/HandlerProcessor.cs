@@ -210,7 +210,7 @@ namespace BenchmarkBuilder.Handler
 
                     var seedName = parts[0];
                     var areaTargetName = parts[1];
-                    var ACL3_1OBJECTIDName = parts[2];
+                    var areaTargetTypeLabel = parts[2];
                     var areaName = parts[3];
                     var awiName = parts[4];
                     var areaLandName = parts[5];
@@ -222,7 +222,7 @@ namespace BenchmarkBuilder.Handler
                     var catchmentName = parts[11];
 
                     //determine target type from output row file
-                    string[] labelValue = ACL3_1OBJECTIDName.Split(new char[] { '=' });
+                    string[] labelValue = areaTargetTypeLabel.Split(new char[] { '=' });
                     if (labelValue.Length > 1)
                     {
                         string targetType = labelValue[1].Trim();
