@@ -1153,14 +1153,14 @@ namespace BenchmarkBuilder.Handler
                             idx++;
                         }
                     }
-                    double pb2Area = 0;
+                    double cumulativeExclusiveArea = 0;
                     foreach (HandlerCatchment catchment in cumulativeExclusive)
                     {
-                        pb2Area += catchment.AreaLand + catchment.AreaWater;
+                        cumulativeExclusiveArea += catchment.AreaLand + catchment.AreaWater;
                     }
                     // Example: i's area is 500 and the union's area is 450. The value is 0.9, so i
                     // is cleared when the percent exceeds 10.
-                    double percentUniqueValue = (double)pb2Area / (double)iarea;
+                    double percentUniqueValue = (double)cumulativeExclusiveArea / (double)iarea;
                     if (Math.Abs((double)1 - percentUniqueValue) < percentAsDecimal)
                     {
                         handlerBenchmarks[i].IsPercentUnique = false;
@@ -1289,10 +1289,10 @@ namespace BenchmarkBuilder.Handler
 
           bool keepGoing = true;
           int row = 0;
-          int unique_BAs = 0;
+          int rowsWritten = 0;
           while (keepGoing)
           {
-              bool inWhile = false;
+              bool rowHasCatchnum = false;
               sb = new StringBuilder((row + 1).ToString());
               foreach (HandlerBenchmark hb in handlerBenchmarks)
               {
@@ -1301,7 +1301,7 @@ namespace BenchmarkBuilder.Handler
                       if (row <= hb.Catchments.Count - 1)
                       {
                           sb.Append("," + hb.Catchments[row].Catchnum);
-                          inWhile = true;
+                          rowHasCatchnum = true;
                       }
                       else
                       {
@@ -1310,18 +1310,18 @@ namespace BenchmarkBuilder.Handler
                   }
               }
               // Ends at the first row where no column has a catchnum left.
-              if (!inWhile)
+              if (!rowHasCatchnum)
               {
                   break;
               }
               tw.WriteLine(sb.ToString());
-              unique_BAs++;
+              rowsWritten++;
               row++;
           }
           tw.Close();
 
           //if no BAs, then write "no data" to csv
-          if (unique_BAs == 0)
+          if (rowsWritten == 0)
           {
             tw = new StreamWriter(filename);
             tw.WriteLine("No unique BAs satisfy this %unique.");
@@ -1827,9 +1827,9 @@ namespace BenchmarkBuilder.Handler
         // Writes one row for each intactness and proportion pair. Each row counts unique PBs whose
         // AWI and stored target proportion both reach that pair. All three area target types apply
         // the same test, and any other type throws.
-        foreach (double intactness2 in _summaryIntactnessValues)
+        foreach (double summaryIntactness in _summaryIntactnessValues)
         {
-            foreach (double targetProp2 in _summaryAreaTargetProportions)
+            foreach (double summaryTargetProportion in _summaryAreaTargetProportions)
             {
                 int count = 0;
                 foreach (HandlerBenchmark hb in handlerBenchmarks)
@@ -1839,22 +1839,22 @@ namespace BenchmarkBuilder.Handler
                         switch (_areaTargetType)
                         {
                             case (AreaTargetType.Land):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
                                 break;
                             case (AreaTargetType.Water):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
                                 break;
                             case (AreaTargetType.LandWater):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
@@ -1864,7 +1864,7 @@ namespace BenchmarkBuilder.Handler
                         }
                     }
                 }
-                summaryTw.WriteLine("" +intactness2 + "," + targetProp2 + "," + count);
+                summaryTw.WriteLine("" +summaryIntactness + "," + summaryTargetProportion + "," + count);
             }
         }
         summaryTw.Close();
