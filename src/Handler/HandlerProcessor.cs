@@ -230,8 +230,7 @@ namespace BenchmarkBuilder.Handler
                         // exactly even though Parse ignores case.
                         if (Enum.IsDefined(typeof(AreaTargetType), targetType))
                         {
-                            AreaTargetType tmpAreaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
-                            _areaTargetType = tmpAreaTargetType;
+                            _areaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
                         }
                         else
                         {
@@ -1160,7 +1159,7 @@ namespace BenchmarkBuilder.Handler
                     }
                     // Example: i's area is 500 and the union's area is 450. The value is 0.9, so i
                     // is cleared when the percent exceeds 10.
-                    double percentUniqueValue = (double)cumulativeExclusiveArea / (double)iarea;
+                    double percentUniqueValue = cumulativeExclusiveArea / iarea;
                     if (Math.Abs((double)1 - percentUniqueValue) < percentAsDecimal)
                     {
                         handlerBenchmarks[i].IsPercentUnique = false;
@@ -1193,7 +1192,7 @@ namespace BenchmarkBuilder.Handler
 
         // The stats file name includes the comparison and measure types only when uniqueness is
         // enabled. A name already open elsewhere raises FileOpenException.
-        if (!FileUtils.IsFileOpen((statsFilename)))
+        if (!FileUtils.IsFileOpen(statsFilename))
         {
           TextWriter tw = new StreamWriter(statsFilename);
           tw.WriteLine("**************************************************************************************");
@@ -1399,8 +1398,7 @@ namespace BenchmarkBuilder.Handler
           TextWriter twOut = new StreamWriter(filename);
 
           //create heading in output file row oriented
-          StringBuilder sb = new StringBuilder();
-          sb = new StringBuilder("OID");
+          StringBuilder sb = new StringBuilder("OID");
           for (int i = 0; i < upstreamBenchmarks.Count; i++)
           {
               if (upstreamBenchmarks[i].Catchments.Count > 0)
@@ -1464,8 +1462,7 @@ namespace BenchmarkBuilder.Handler
           TextWriter twOut = new StreamWriter(filename);
 
           //create heading in output file row oriented
-          StringBuilder sb = new StringBuilder();
-          sb = new StringBuilder("OID");
+          StringBuilder sb = new StringBuilder("OID");
           for (int i = 0; i < downstreamBenchmarks.Count; i++)
           {
               if (downstreamBenchmarks[i].Catchments.Count > 0)
