@@ -379,7 +379,7 @@ namespace BenchmarkBuilder.Handler
         public double AverageCatchmentsPerPB { get; set; }
 
         public int NumberOfUniquePBs { get; set; }
-        public int NumberOfUniquePBsLandAreaGreaterThanAreaTarget { get; set; }
+        public int NumberOfUniquePBsAreaGreaterThanAreaTarget { get; set; }
         public int NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness { get; set; }
         public int NumberOfAreaFailuresAmongUniquePBs { get; set; }
         public int NumberOfBenchmarkFailuresAmongUniquePBs { get; set; }

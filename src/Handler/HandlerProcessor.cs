@@ -555,7 +555,7 @@ namespace BenchmarkBuilder.Handler
     {
         //reset summary values in case this method is called twice
         _handlerStatistic.NumberOfUniquePBs = 0;
-        _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget = 0;
+        _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget = 0;
         _handlerStatistic.NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness = 0;
         _handlerStatistic.NumberOfUniqueBenchmarkAreas = 0;
 
@@ -600,10 +600,10 @@ namespace BenchmarkBuilder.Handler
           totalUniqueAWILand += hb.AggregationStats.AreaWeightedMeanIntactness_Land;
           totalUniqueAWIWater += hb.AggregationStats.AreaWeightedMeanIntactness_Water;
 
-          //how many are greather than area target, based upon _areatype
+          //how many are greather than area target, based upon _areaTargetType
           if (IsAreaTargetTypeExceedsTarget(hb))
           {
-            _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget++;
+            _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget++;
           }
 
           //how many are greather than AWI threshold
@@ -1216,7 +1216,7 @@ namespace BenchmarkBuilder.Handler
             tw.WriteLine("Number of Unique PBs with >= " + hpc.Percent + "% unique catchments: " + hpc.Count);
           }
           tw.WriteLine("");
-          tw.WriteLine("Number of Unique PBs w/ " + GetAreaTargetTypeName() + " Area >= Area Target: " + _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget);
+          tw.WriteLine("Number of Unique PBs w/ " + GetAreaTargetTypeName() + " Area >= Area Target: " + _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget);
           tw.WriteLine("");
           tw.WriteLine("Number of Unique PBs w/ (AWI of Aquatic + Terrestrial Components) >= " + _benchmarkIntactness + ": " + _handlerStatistic.NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness);
           tw.WriteLine("");
