@@ -933,8 +933,8 @@ namespace BenchmarkBuilder.UserInterface.Handler
         /// </summary>
         private void UniquenessGroupBox_CheckChanged(object sender, EventArgs e)
         {
-            CheckGroupBox sendboxp = (CheckGroupBox)sender;
-            this._presenter.UniquenessEnableChanged(sendboxp.Checked);
+            CheckGroupBox checkGroupBox = (CheckGroupBox)sender;
+            this._presenter.UniquenessEnableChanged(checkGroupBox.Checked);
         }
 
         /// <summary>
@@ -949,20 +949,19 @@ namespace BenchmarkBuilder.UserInterface.Handler
         }
 
         /// <summary>
-        /// Both buttons share this handler. It also runs for the button being unchecked, and the
-        /// name comparisonType is reused here for a UniquenessByTypes value.
+        /// Both buttons share this handler. It also runs for the button being unchecked.
         /// </summary>
         private void UniquenessByType_CheckedChanged(object sender, EventArgs e)
         {
             RadioButton sender_rb = (RadioButton)sender;
-            UniquenessByTypes comparisonType = (UniquenessByTypes)Enum.Parse(typeof(UniquenessByTypes), sender_rb.Text);
-            this._presenter.UniquenessByTypeChanged(comparisonType);
+            UniquenessByTypes byType = (UniquenessByTypes)Enum.Parse(typeof(UniquenessByTypes), sender_rb.Text);
+            this._presenter.UniquenessByTypeChanged(byType);
         }
 
         private void SummaryGroupBox_CheckChanged(object sender, EventArgs e)
         {
-            CheckGroupBox sendboxp = (CheckGroupBox)sender;
-            this._presenter.SummaryEnableChanged(sendboxp.Checked);
+            CheckGroupBox checkGroupBox = (CheckGroupBox)sender;
+            this._presenter.SummaryEnableChanged(checkGroupBox.Checked);
         }
 
         /// <summary>
