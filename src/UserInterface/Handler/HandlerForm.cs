@@ -24,7 +24,7 @@ namespace BenchmarkBuilder.UserInterface.Handler
         
         private Label _builderOutputFilenameLabel = new Label();
         private PictureBox _builderOutputFilenameStatusPictBox = new PictureBox();
-        private Button _openbuilderOutputFileButton = new Button();
+        private Button _openBuilderOutputFileButton = new Button();
         private TextBox _builderOutputFilenameTextBox = new TextBox();
         private Bitmap _openFileImage;
         private Bitmap _inputImage;
@@ -32,19 +32,19 @@ namespace BenchmarkBuilder.UserInterface.Handler
         
         private Label _builderOutputAreaLandFilenameLabel = new Label();
         private PictureBox _builderOutputAreaLandFilenameStatusPictBox = new PictureBox();
-        private Button _openbuilderOutputAreaLandFileButton = new Button();
+        private Button _openBuilderOutputAreaLandFileButton = new Button();
         private TextBox _builderOutputAreaLandFilenameTextBox = new TextBox();
         private Label _builderOutputAreaWaterFilenameLabel = new Label();
         private PictureBox _builderOutputAreaWaterFilenameStatusPictBox = new PictureBox();
-        private Button _openbuilderOutputAreaWaterFileButton = new Button();
+        private Button _openBuilderOutputAreaWaterFileButton = new Button();
         private TextBox _builderOutputAreaWaterFilenameTextBox = new TextBox();
         private Label _builderUpstreamFilenameLabel = new Label();
         private PictureBox _builderUpstreamFilenameStatusPictBox = new PictureBox();
-        private Button _openbuilderUpstreamFileButton = new Button();
+        private Button _openBuilderUpstreamFileButton = new Button();
         private TextBox _builderUpstreamFilenameTextBox = new TextBox();
         private Label _builderDownstreamFilenameLabel = new Label();
         private PictureBox _builderDownstreamFilenameStatusPictBox = new PictureBox();
-        private Button _openbuilderDownstreamFileButton = new Button();
+        private Button _openBuilderDownstreamFileButton = new Button();
         private TextBox _builderDownstreamFilenameTextBox = new TextBox();
 
         private Label _benchmarkIntactnessLabel = new Label();
@@ -312,29 +312,29 @@ namespace BenchmarkBuilder.UserInterface.Handler
         {
             this.Controls.Add(this._panel);
             this._panel.Controls.Add(this._builderOutputFilenameLabel);
-            this._panel.Controls.Add(this._openbuilderOutputFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputFileButton);
             this._panel.Controls.Add(this._builderOutputFilenameStatusPictBox);
-            this._panel.Controls.Add(this._openbuilderOutputFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputFileButton);
             this._panel.Controls.Add(this._builderOutputFilenameTextBox);
             this._panel.Controls.Add(this._builderOutputAreaLandFilenameLabel);
-            this._panel.Controls.Add(this._openbuilderOutputAreaLandFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputAreaLandFileButton);
             this._panel.Controls.Add(this._builderOutputAreaLandFilenameStatusPictBox);
-            this._panel.Controls.Add(this._openbuilderOutputAreaLandFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputAreaLandFileButton);
             this._panel.Controls.Add(this._builderOutputAreaLandFilenameTextBox);
             this._panel.Controls.Add(this._builderOutputAreaWaterFilenameLabel);
-            this._panel.Controls.Add(this._openbuilderOutputAreaWaterFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputAreaWaterFileButton);
             this._panel.Controls.Add(this._builderOutputAreaWaterFilenameStatusPictBox);
-            this._panel.Controls.Add(this._openbuilderOutputAreaWaterFileButton);
+            this._panel.Controls.Add(this._openBuilderOutputAreaWaterFileButton);
             this._panel.Controls.Add(this._builderOutputAreaWaterFilenameTextBox);
             this._panel.Controls.Add(this._builderUpstreamFilenameLabel);
-            this._panel.Controls.Add(this._openbuilderUpstreamFileButton);
+            this._panel.Controls.Add(this._openBuilderUpstreamFileButton);
             this._panel.Controls.Add(this._builderUpstreamFilenameStatusPictBox);
-            this._panel.Controls.Add(this._openbuilderUpstreamFileButton);
+            this._panel.Controls.Add(this._openBuilderUpstreamFileButton);
             this._panel.Controls.Add(this._builderUpstreamFilenameTextBox);
             this._panel.Controls.Add(this._builderDownstreamFilenameLabel);
-            this._panel.Controls.Add(this._openbuilderDownstreamFileButton);
+            this._panel.Controls.Add(this._openBuilderDownstreamFileButton);
             this._panel.Controls.Add(this._builderDownstreamFilenameStatusPictBox);
-            this._panel.Controls.Add(this._openbuilderDownstreamFileButton);
+            this._panel.Controls.Add(this._openBuilderDownstreamFileButton);
             this._panel.Controls.Add(this._builderDownstreamFilenameTextBox);
             this._panel.Controls.Add(this._benchmarkIntactnessLabel);
             this._panel.Controls.Add(this._benchmarkIntactnessTextBox);
@@ -441,17 +441,17 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._builderOutputFilenameStatusPictBox.Visible = false;
 
             // builder output file open button
-            this._openbuilderOutputFileButton.Left = x;
+            this._openBuilderOutputFileButton.Left = x;
             // The button is 8 px below the label and the text box is 10 px below it. This roughly
             // centres the 20 px text box against the 25 px button.
-            this._openbuilderOutputFileButton.Top = this._builderOutputFilenameLabel.Top + this._builderOutputFilenameLabel.Height + 8;
-            this._openbuilderOutputFileButton.Width = 25;
-            this._openbuilderOutputFileButton.Height = 25;
-            this._openbuilderOutputFileButton.Image = _openFileImage;
-            this._openbuilderOutputFileButton.Click += new EventHandler(OpenbuilderOutputFileButton_Click);
+            this._openBuilderOutputFileButton.Top = this._builderOutputFilenameLabel.Top + this._builderOutputFilenameLabel.Height + 8;
+            this._openBuilderOutputFileButton.Width = 25;
+            this._openBuilderOutputFileButton.Height = 25;
+            this._openBuilderOutputFileButton.Image = _openFileImage;
+            this._openBuilderOutputFileButton.Click += new EventHandler(OpenBuilderOutputFileButton_Click);
 
             // builder output file text box
-            this._builderOutputFilenameTextBox.Left = this._openbuilderOutputFileButton.Left + this._openbuilderOutputFileButton.Width + 5;
+            this._builderOutputFilenameTextBox.Left = this._openBuilderOutputFileButton.Left + this._openBuilderOutputFileButton.Width + 5;
             this._builderOutputFilenameTextBox.Top = this._builderOutputFilenameLabel.Top + this._builderOutputFilenameLabel.Height + 10;
             // The width runs to 20 px short of the panel's right edge. For a 622 px panel that is
             // 622 - 50 - 20 = 552.
@@ -479,15 +479,15 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._builderOutputAreaLandFilenameStatusPictBox.Visible = false;
 
             // builder output area land file open button
-            this._openbuilderOutputAreaLandFileButton.Left = x;
-            this._openbuilderOutputAreaLandFileButton.Top = this._builderOutputAreaLandFilenameLabel.Top + this._builderOutputAreaLandFilenameLabel.Height + 8;
-            this._openbuilderOutputAreaLandFileButton.Width = 25;
-            this._openbuilderOutputAreaLandFileButton.Height = 25;
-            this._openbuilderOutputAreaLandFileButton.Image = _openFileImage;
-            this._openbuilderOutputAreaLandFileButton.Click += new EventHandler(OpenbuilderOutputAreaLandFileButton_Click);
+            this._openBuilderOutputAreaLandFileButton.Left = x;
+            this._openBuilderOutputAreaLandFileButton.Top = this._builderOutputAreaLandFilenameLabel.Top + this._builderOutputAreaLandFilenameLabel.Height + 8;
+            this._openBuilderOutputAreaLandFileButton.Width = 25;
+            this._openBuilderOutputAreaLandFileButton.Height = 25;
+            this._openBuilderOutputAreaLandFileButton.Image = _openFileImage;
+            this._openBuilderOutputAreaLandFileButton.Click += new EventHandler(OpenBuilderOutputAreaLandFileButton_Click);
 
             // builder output area  file text box
-            this._builderOutputAreaLandFilenameTextBox.Left = this._openbuilderOutputFileButton.Left + this._openbuilderOutputFileButton.Width + 5;
+            this._builderOutputAreaLandFilenameTextBox.Left = this._openBuilderOutputFileButton.Left + this._openBuilderOutputFileButton.Width + 5;
             this._builderOutputAreaLandFilenameTextBox.Top = this._builderOutputAreaLandFilenameLabel.Top + this._builderOutputAreaLandFilenameLabel.Height + 10;
             this._builderOutputAreaLandFilenameTextBox.Width = this._panel.Width - this._builderOutputAreaLandFilenameTextBox.Left - 20;
             this._builderOutputAreaLandFilenameTextBox.Height = 20;
@@ -513,15 +513,15 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._builderOutputAreaWaterFilenameStatusPictBox.Visible = false;
 
             // builder output area file open buttoN
-            this._openbuilderOutputAreaWaterFileButton.Left = x;
-            this._openbuilderOutputAreaWaterFileButton.Top = this._builderOutputAreaWaterFilenameLabel.Top + this._builderOutputAreaWaterFilenameLabel.Height + 8;
-            this._openbuilderOutputAreaWaterFileButton.Width = 25;
-            this._openbuilderOutputAreaWaterFileButton.Height = 25;
-            this._openbuilderOutputAreaWaterFileButton.Image = _openFileImage;
-            this._openbuilderOutputAreaWaterFileButton.Click += new EventHandler(OpenbuilderOutputAreaWaterFileButton_Click);
+            this._openBuilderOutputAreaWaterFileButton.Left = x;
+            this._openBuilderOutputAreaWaterFileButton.Top = this._builderOutputAreaWaterFilenameLabel.Top + this._builderOutputAreaWaterFilenameLabel.Height + 8;
+            this._openBuilderOutputAreaWaterFileButton.Width = 25;
+            this._openBuilderOutputAreaWaterFileButton.Height = 25;
+            this._openBuilderOutputAreaWaterFileButton.Image = _openFileImage;
+            this._openBuilderOutputAreaWaterFileButton.Click += new EventHandler(OpenBuilderOutputAreaWaterFileButton_Click);
 
             // builder output area file text box
-            this._builderOutputAreaWaterFilenameTextBox.Left = this._openbuilderOutputFileButton.Left + this._openbuilderOutputFileButton.Width + 5;
+            this._builderOutputAreaWaterFilenameTextBox.Left = this._openBuilderOutputFileButton.Left + this._openBuilderOutputFileButton.Width + 5;
             this._builderOutputAreaWaterFilenameTextBox.Top = this._builderOutputAreaWaterFilenameLabel.Top + this._builderOutputAreaWaterFilenameLabel.Height + 10;
             this._builderOutputAreaWaterFilenameTextBox.Width = this._panel.Width - this._builderOutputAreaWaterFilenameTextBox.Left - 20;
             this._builderOutputAreaWaterFilenameTextBox.Height = 20;
@@ -545,15 +545,15 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._builderUpstreamFilenameStatusPictBox.Visible = false;
 
             // builder upstream file open button
-            this._openbuilderUpstreamFileButton.Left = x;
-            this._openbuilderUpstreamFileButton.Top = this._builderUpstreamFilenameLabel.Top + this._builderUpstreamFilenameLabel.Height + 8;
-            this._openbuilderUpstreamFileButton.Width = 25;
-            this._openbuilderUpstreamFileButton.Height = 25;
-            this._openbuilderUpstreamFileButton.Image = _openFileImage;
-            this._openbuilderUpstreamFileButton.Click += new EventHandler(OpenbuilderUpstreamFileButton_Click);
+            this._openBuilderUpstreamFileButton.Left = x;
+            this._openBuilderUpstreamFileButton.Top = this._builderUpstreamFilenameLabel.Top + this._builderUpstreamFilenameLabel.Height + 8;
+            this._openBuilderUpstreamFileButton.Width = 25;
+            this._openBuilderUpstreamFileButton.Height = 25;
+            this._openBuilderUpstreamFileButton.Image = _openFileImage;
+            this._openBuilderUpstreamFileButton.Click += new EventHandler(OpenBuilderUpstreamFileButton_Click);
 
             // builder upstream file text box
-            this._builderUpstreamFilenameTextBox.Left = this._openbuilderUpstreamFileButton.Left + this._openbuilderUpstreamFileButton.Width + 5;
+            this._builderUpstreamFilenameTextBox.Left = this._openBuilderUpstreamFileButton.Left + this._openBuilderUpstreamFileButton.Width + 5;
             this._builderUpstreamFilenameTextBox.Top = this._builderUpstreamFilenameLabel.Top + this._builderUpstreamFilenameLabel.Height + 10;
             this._builderUpstreamFilenameTextBox.Width = this._panel.Width - this._builderUpstreamFilenameTextBox.Left - 20;
             this._builderUpstreamFilenameTextBox.Height = 20;
@@ -577,15 +577,15 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._builderDownstreamFilenameStatusPictBox.Visible = false;
 
             // builder downstream file open button
-            this._openbuilderDownstreamFileButton.Left = x;
-            this._openbuilderDownstreamFileButton.Top = this._builderDownstreamFilenameLabel.Top + this._builderDownstreamFilenameLabel.Height + 8;
-            this._openbuilderDownstreamFileButton.Width = 25;
-            this._openbuilderDownstreamFileButton.Height = 25;
-            this._openbuilderDownstreamFileButton.Image = _openFileImage;
-            this._openbuilderDownstreamFileButton.Click += new EventHandler(OpenbuilderDownstreamFileButton_Click);
+            this._openBuilderDownstreamFileButton.Left = x;
+            this._openBuilderDownstreamFileButton.Top = this._builderDownstreamFilenameLabel.Top + this._builderDownstreamFilenameLabel.Height + 8;
+            this._openBuilderDownstreamFileButton.Width = 25;
+            this._openBuilderDownstreamFileButton.Height = 25;
+            this._openBuilderDownstreamFileButton.Image = _openFileImage;
+            this._openBuilderDownstreamFileButton.Click += new EventHandler(OpenBuilderDownstreamFileButton_Click);
 
             // builder downstream file text box
-            this._builderDownstreamFilenameTextBox.Left = this._openbuilderDownstreamFileButton.Left + this._openbuilderDownstreamFileButton.Width + 5;
+            this._builderDownstreamFilenameTextBox.Left = this._openBuilderDownstreamFileButton.Left + this._openBuilderDownstreamFileButton.Width + 5;
             this._builderDownstreamFilenameTextBox.Top = this._builderDownstreamFilenameLabel.Top + this._builderDownstreamFilenameLabel.Height + 10;
             this._builderDownstreamFilenameTextBox.Width = this._panel.Width - this._builderDownstreamFilenameTextBox.Left - 20;
             this._builderDownstreamFilenameTextBox.Height = 20;
@@ -906,23 +906,23 @@ namespace BenchmarkBuilder.UserInterface.Handler
             this._presenter.SummaryAreaTargetProportionsChanged(this._summaryAreaTargetProportionsTextBox.Text);
         }
 
-        private void OpenbuilderOutputFileButton_Click(object sender, EventArgs e)
+        private void OpenBuilderOutputFileButton_Click(object sender, EventArgs e)
         {
             this._presenter.GetBuilderOutputFile();
         }
-        private void OpenbuilderOutputAreaLandFileButton_Click(object sender, EventArgs e)
+        private void OpenBuilderOutputAreaLandFileButton_Click(object sender, EventArgs e)
         {
             this._presenter.GetBuilderOutputAreaLandFile();
         }
-        private void OpenbuilderOutputAreaWaterFileButton_Click(object sender, EventArgs e)
+        private void OpenBuilderOutputAreaWaterFileButton_Click(object sender, EventArgs e)
         {
             this._presenter.GetBuilderOutputAreaWaterFile();
         }
-        private void OpenbuilderUpstreamFileButton_Click(object sender, EventArgs e)
+        private void OpenBuilderUpstreamFileButton_Click(object sender, EventArgs e)
         {
             this._presenter.GetBuilderUpstreamFilename();
         }
-        private void OpenbuilderDownstreamFileButton_Click(object sender, EventArgs e)
+        private void OpenBuilderDownstreamFileButton_Click(object sender, EventArgs e)
         {
             this._presenter.GetBuilderDownstreamFilename();
         }
@@ -1128,14 +1128,14 @@ namespace BenchmarkBuilder.UserInterface.Handler
             }
             else
             {
-                this._openbuilderOutputFileButton.Enabled = enable;
+                this._openBuilderOutputFileButton.Enabled = enable;
                 this._builderOutputFilenameTextBox.Enabled = enable;
-                this._openbuilderOutputAreaLandFileButton.Enabled = enable;
-                this._openbuilderOutputAreaWaterFileButton.Enabled = enable;
+                this._openBuilderOutputAreaLandFileButton.Enabled = enable;
+                this._openBuilderOutputAreaWaterFileButton.Enabled = enable;
                 this._builderOutputAreaLandFilenameTextBox.Enabled = enable;
                 this._builderOutputAreaWaterFilenameTextBox.Enabled = enable;
-                this._openbuilderUpstreamFileButton.Enabled = enable;
-                this._openbuilderDownstreamFileButton.Enabled = enable;
+                this._openBuilderUpstreamFileButton.Enabled = enable;
+                this._openBuilderDownstreamFileButton.Enabled = enable;
                 this._builderUpstreamFilenameTextBox.Enabled = enable;
                 this._builderDownstreamFilenameTextBox.Enabled = enable;
                 this._benchmarkIntactnessTextBox.Enabled = enable;
