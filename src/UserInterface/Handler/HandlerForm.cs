@@ -375,8 +375,7 @@ namespace BenchmarkBuilder.UserInterface.Handler
         private void InitializeForm()
         {
             // initialize form icon
-            Icon icon = new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("BenchmarkBuilder.Images.Handler.ico"));
-            this.Icon = icon;
+            this.Icon = new Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("BenchmarkBuilder.Images.Handler.ico"));
             this.MinimizeBox = false;
             this.MaximizeBox = false;
             // The handler is wired before Width and Height are set below, so those assignments can
