@@ -148,8 +148,8 @@ namespace BenchmarkBuilder.Handler
                     List<double> summaryAreaTargetList = new List<double>();
                     if (HandlerParameters.SummaryEnabled)
                     {
-                        string[] tempIntVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
-                        foreach (string t in tempIntVals)
+                        string[] tempAreaTargetVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
+                        foreach (string t in tempAreaTargetVals)
                         {
                             summaryAreaTargetList.Add(Convert.ToDouble(t));
                         }
