@@ -148,8 +148,8 @@ namespace BenchmarkBuilder.Handler
                     List<double> summaryAreaTargetList = new List<double>();
                     if (HandlerParameters.SummaryEnabled)
                     {
-                        string[] tempIntVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
-                        foreach (string t in tempIntVals)
+                        string[] tempAreaTargetVals = HandlerParameters.SummaryAreaTargetProportions.Split(',');
+                        foreach (string t in tempAreaTargetVals)
                         {
                             summaryAreaTargetList.Add(Convert.ToDouble(t));
                         }
@@ -379,7 +379,7 @@ namespace BenchmarkBuilder.Handler
         public double AverageCatchmentsPerPB { get; set; }
 
         public int NumberOfUniquePBs { get; set; }
-        public int NumberOfUniquePBsLandAreaGreaterThanAreaTarget { get; set; }
+        public int NumberOfUniquePBsAreaGreaterThanAreaTarget { get; set; }
         public int NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness { get; set; }
         public int NumberOfAreaFailuresAmongUniquePBs { get; set; }
         public int NumberOfBenchmarkFailuresAmongUniquePBs { get; set; }

@@ -210,7 +210,7 @@ namespace BenchmarkBuilder.Handler
 
                     var seedName = parts[0];
                     var areaTargetName = parts[1];
-                    var ACL3_1OBJECTIDName = parts[2];
+                    var areaTargetTypeLabel = parts[2];
                     var areaName = parts[3];
                     var awiName = parts[4];
                     var areaLandName = parts[5];
@@ -222,7 +222,7 @@ namespace BenchmarkBuilder.Handler
                     var catchmentName = parts[11];
 
                     //determine target type from output row file
-                    string[] labelValue = ACL3_1OBJECTIDName.Split(new char[] { '=' });
+                    string[] labelValue = areaTargetTypeLabel.Split(new char[] { '=' });
                     if (labelValue.Length > 1)
                     {
                         string targetType = labelValue[1].Trim();
@@ -230,8 +230,7 @@ namespace BenchmarkBuilder.Handler
                         // exactly even though Parse ignores case.
                         if (Enum.IsDefined(typeof(AreaTargetType), targetType))
                         {
-                            AreaTargetType tmpAreaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
-                            _areaTargetType = tmpAreaTargetType;
+                            _areaTargetType = (AreaTargetType)Enum.Parse(typeof(AreaTargetType), targetType, true);
                         }
                         else
                         {
@@ -556,7 +555,7 @@ namespace BenchmarkBuilder.Handler
     {
         //reset summary values in case this method is called twice
         _handlerStatistic.NumberOfUniquePBs = 0;
-        _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget = 0;
+        _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget = 0;
         _handlerStatistic.NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness = 0;
         _handlerStatistic.NumberOfUniqueBenchmarkAreas = 0;
 
@@ -601,10 +600,10 @@ namespace BenchmarkBuilder.Handler
           totalUniqueAWILand += hb.AggregationStats.AreaWeightedMeanIntactness_Land;
           totalUniqueAWIWater += hb.AggregationStats.AreaWeightedMeanIntactness_Water;
 
-          //how many are greather than area target, based upon _areatype
+          //how many are greather than area target, based upon _areaTargetType
           if (IsAreaTargetTypeExceedsTarget(hb))
           {
-            _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget++;
+            _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget++;
           }
 
           //how many are greather than AWI threshold
@@ -1153,14 +1152,14 @@ namespace BenchmarkBuilder.Handler
                             idx++;
                         }
                     }
-                    double pb2Area = 0;
+                    double cumulativeExclusiveArea = 0;
                     foreach (HandlerCatchment catchment in cumulativeExclusive)
                     {
-                        pb2Area += catchment.AreaLand + catchment.AreaWater;
+                        cumulativeExclusiveArea += catchment.AreaLand + catchment.AreaWater;
                     }
                     // Example: i's area is 500 and the union's area is 450. The value is 0.9, so i
                     // is cleared when the percent exceeds 10.
-                    double percentUniqueValue = (double)pb2Area / (double)iarea;
+                    double percentUniqueValue = cumulativeExclusiveArea / iarea;
                     if (Math.Abs((double)1 - percentUniqueValue) < percentAsDecimal)
                     {
                         handlerBenchmarks[i].IsPercentUnique = false;
@@ -1193,7 +1192,7 @@ namespace BenchmarkBuilder.Handler
 
         // The stats file name includes the comparison and measure types only when uniqueness is
         // enabled. A name already open elsewhere raises FileOpenException.
-        if (!FileUtils.IsFileOpen((statsFilename)))
+        if (!FileUtils.IsFileOpen(statsFilename))
         {
           TextWriter tw = new StreamWriter(statsFilename);
           tw.WriteLine("**************************************************************************************");
@@ -1217,7 +1216,7 @@ namespace BenchmarkBuilder.Handler
             tw.WriteLine("Number of Unique PBs with >= " + hpc.Percent + "% unique catchments: " + hpc.Count);
           }
           tw.WriteLine("");
-          tw.WriteLine("Number of Unique PBs w/ " + GetAreaTargetTypeName() + " Area >= Area Target: " + _handlerStatistic.NumberOfUniquePBsLandAreaGreaterThanAreaTarget);
+          tw.WriteLine("Number of Unique PBs w/ " + GetAreaTargetTypeName() + " Area >= Area Target: " + _handlerStatistic.NumberOfUniquePBsAreaGreaterThanAreaTarget);
           tw.WriteLine("");
           tw.WriteLine("Number of Unique PBs w/ (AWI of Aquatic + Terrestrial Components) >= " + _benchmarkIntactness + ": " + _handlerStatistic.NumberOfUniquePBsAWILandWaterGreaterThanBenchmarkIntactness);
           tw.WriteLine("");
@@ -1289,10 +1288,10 @@ namespace BenchmarkBuilder.Handler
 
           bool keepGoing = true;
           int row = 0;
-          int unique_BAs = 0;
+          int rowsWritten = 0;
           while (keepGoing)
           {
-              bool inWhile = false;
+              bool rowHasCatchnum = false;
               sb = new StringBuilder((row + 1).ToString());
               foreach (HandlerBenchmark hb in handlerBenchmarks)
               {
@@ -1301,7 +1300,7 @@ namespace BenchmarkBuilder.Handler
                       if (row <= hb.Catchments.Count - 1)
                       {
                           sb.Append("," + hb.Catchments[row].Catchnum);
-                          inWhile = true;
+                          rowHasCatchnum = true;
                       }
                       else
                       {
@@ -1310,18 +1309,18 @@ namespace BenchmarkBuilder.Handler
                   }
               }
               // Ends at the first row where no column has a catchnum left.
-              if (!inWhile)
+              if (!rowHasCatchnum)
               {
                   break;
               }
               tw.WriteLine(sb.ToString());
-              unique_BAs++;
+              rowsWritten++;
               row++;
           }
           tw.Close();
 
           //if no BAs, then write "no data" to csv
-          if (unique_BAs == 0)
+          if (rowsWritten == 0)
           {
             tw = new StreamWriter(filename);
             tw.WriteLine("No unique BAs satisfy this %unique.");
@@ -1399,8 +1398,7 @@ namespace BenchmarkBuilder.Handler
           TextWriter twOut = new StreamWriter(filename);
 
           //create heading in output file row oriented
-          StringBuilder sb = new StringBuilder();
-          sb = new StringBuilder("OID");
+          StringBuilder sb = new StringBuilder("OID");
           for (int i = 0; i < upstreamBenchmarks.Count; i++)
           {
               if (upstreamBenchmarks[i].Catchments.Count > 0)
@@ -1464,8 +1462,7 @@ namespace BenchmarkBuilder.Handler
           TextWriter twOut = new StreamWriter(filename);
 
           //create heading in output file row oriented
-          StringBuilder sb = new StringBuilder();
-          sb = new StringBuilder("OID");
+          StringBuilder sb = new StringBuilder("OID");
           for (int i = 0; i < downstreamBenchmarks.Count; i++)
           {
               if (downstreamBenchmarks[i].Catchments.Count > 0)
@@ -1827,9 +1824,9 @@ namespace BenchmarkBuilder.Handler
         // Writes one row for each intactness and proportion pair. Each row counts unique PBs whose
         // AWI and stored target proportion both reach that pair. All three area target types apply
         // the same test, and any other type throws.
-        foreach (double intactness2 in _summaryIntactnessValues)
+        foreach (double summaryIntactness in _summaryIntactnessValues)
         {
-            foreach (double targetProp2 in _summaryAreaTargetProportions)
+            foreach (double summaryTargetProportion in _summaryAreaTargetProportions)
             {
                 int count = 0;
                 foreach (HandlerBenchmark hb in handlerBenchmarks)
@@ -1839,22 +1836,22 @@ namespace BenchmarkBuilder.Handler
                         switch (_areaTargetType)
                         {
                             case (AreaTargetType.Land):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
                                 break;
                             case (AreaTargetType.Water):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
                                 break;
                             case (AreaTargetType.LandWater):
-                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= intactness2 &&
-                                    hb.AggregationStats.AreaTargetProportion >= targetProp2)
+                                if (hb.AggregationStats.AreaWeightedMeanIntactness_LandWater >= summaryIntactness &&
+                                    hb.AggregationStats.AreaTargetProportion >= summaryTargetProportion)
                                 {
                                     count++;
                                 }
@@ -1864,7 +1861,7 @@ namespace BenchmarkBuilder.Handler
                         }
                     }
                 }
-                summaryTw.WriteLine("" +intactness2 + "," + targetProp2 + "," + count);
+                summaryTw.WriteLine("" +summaryIntactness + "," + summaryTargetProportion + "," + count);
             }
         }
         summaryTw.Close();
