@@ -15,6 +15,7 @@ namespace BenchmarkBuilder.Tests
     /// <summary>
     /// The main window's project jobs, through its presenter; needs a display (xvfb-run here).
     /// </summary>
+    [Collection("Windows Forms")]
     public class MainFormProjectTests
     {
         /// <summary>

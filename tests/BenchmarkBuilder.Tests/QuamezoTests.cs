@@ -12,6 +12,7 @@ namespace BenchmarkBuilder.Tests
     /// The Quamezo library's file and number helpers and its controls; the controls need a display
     /// (xvfb-run here).
     /// </summary>
+    [Collection("Windows Forms")]
     public class QuamezoTests : TempDirectoryTest
     {
         private sealed class PressableGrid : ExtendedDataGridView
